@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Pet type with no behaviour beyond BasePet.
+/// </summary>
+public class Cat : BasePet
+{
+}

@@ -1,0 +1,58 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using DG.Tweening;
+
+/// <summary>
+/// Farm behaviour for one period: random animations, walking forward while in Walk.
+/// </summary>
+public class ChildPeriod : BasePeriod
+{
+    protected string[] aniName = new string[] { "Idle", "Happy","Walk", "Foraging", "Rotate" };
+
+    private void Update()
+    {
+        // Moves the parent pet, not this child, so the whole pet walks.
+        if (isFarm)
+        {
+            transform.parent.Translate(Vector3.forward * Time.deltaTime, Space.Self);
+        }
+    }
+
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.CompareTag("Railing") || other.CompareTag("Pet"))
+        {
+            // Turns back by 150 to 210 degrees on hitting a railing or another pet.
+            rota = UnityEngine.Random.Range(150, 210);
+            transform.parent.localEulerAngles = new Vector3(transform.parent.localEulerAngles.x + rota,
+                transform.parent.localEulerAngles.y, transform.parent.localEulerAngles.z);
+        }
+    }
+
+    public override IEnumerator PetAnim()
+    {
+        yield return null;
+
+        while (true)
+        {
+            // Index into aniName; 2 is Walk, the only one that moves the pet.
+            ran = UnityEngine.Random.Range(0, 5);
+            anim.Play(aniName[ran]);
+            if (ran == 2)
+            {
+                isFarm = true;
+            }
+            else
+            {
+                isFarm = false;
+            }
+            // Happy, Foraging and Rotate last 1.3 s; Idle waits 2 s and Walk 4 s.
+            if (ran == 3 || ran == 4 || ran == 1)
+                yield return new WaitForSeconds(1.3f);
+            else
+                yield return new WaitForSeconds((float)(ran + 2));
+        }
+    }
+}

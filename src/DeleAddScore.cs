@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Callback that receives a score amount.
+/// </summary>
+public delegate void DeleAddScore(int value);

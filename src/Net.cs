@@ -1,0 +1,288 @@
+using LitJson;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+using UnityEngine.Networking;
+
+/// <summary>
+/// Singleton that chains the leaderboard calls: Login, then UploadScore, then LoadRanking, each
+/// started from the previous reply handler.
+/// </summary>
+public class Net : MonoBehaviour
+{
+    public static Net Instance;
+    /// <summary>
+    /// 排名起始位数
+    /// </summary>
+    [Header("排名起始位数")]
+    public int rankStart;
+    /// <summary>
+    /// 是否是自己的排名
+    /// </summary>
+    [Header("是否是自己的排名")]
+    public bool isSelf;
+    /// <summary>
+    /// 设备ID
+    /// </summary>
+    [Header("设备ID")]
+    public string deviceID = "-1";
+    /// <summary>
+    /// 头像ID
+    /// </summary>
+    [Header("头像ID")]
+    public string avatarID = "-1";
+    /// <summary>
+    /// 用户ID
+    /// </summary>
+    [Header("用户ID")]
+    public string nickName = "-1";
+    /// <summary>
+    /// 排名
+    /// </summary>
+    [Header("排名")]
+    public string rankIndex = "-1";
+    /// <summary>
+    /// 分数
+    /// </summary>
+    [Header("分数")]
+    public string score = "-1";
+    /// <summary>
+    /// 获取排名数量
+    /// </summary>
+    [Header("获取排名数量")]
+    public int count = 20;
+    /// <summary>
+    /// Every request is posted to this single endpoint; the rpc number in the body selects the
+    /// operation.
+    /// </summary>
+    public string url = "https://wx.rankserver.example/Bridge/";
+    public List<Constants.RankInfo> rankingDataList = new List<Constants.RankInfo>();
+    /// <summary>
+    /// DontDestroyOnLoad keeps this object across scene loads, and Instance points at whichever
+    /// copy woke last.
+    /// </summary>
+    private void Awake()
+    {
+        DontDestroyOnLoad(this);
+        Instance = this;
+    }
+    /// <summary>
+    /// Copies saved profile values into the fields; "-1" marks a value that has never been set.
+    /// </summary>
+    private void OnEnable()
+    {
+        deviceID = AppData.Instance.deviceID;
+        avatarID = AppData.Instance.avatarID;
+        nickName = AppData.Instance.nickName;
+        rankIndex = AppData.Instance.rankIndex;
+        score = AppData.Instance.maxScore.ToString();
+
+        // A device ID is generated only when none is saved, so it stays the same across runs once
+        // stored.
+        if (deviceID == "-1")
+        {
+            deviceID = SystemInfo.deviceUniqueIdentifier;
+            if (deviceID == "-1")
+            {
+                // If the platform identifier also reads "-1", an MD5 of the current second plus a
+                // random fraction is used instead.
+                deviceID = Utils.GetMD5((DateTime.Now.Second + UnityEngine.Random.Range(0f, 1f)).ToString());
+                Debug.Log("deviceID:" + deviceID);
+            }
+            AppData.Instance.deviceID = deviceID;
+        }
+        if (avatarID == "-1")
+        {
+            // Range with int arguments excludes the upper bound, so the avatar ID falls in 1 to
+            // 15.
+            var id = UnityEngine.Random.Range(1, 16);
+            avatarID = id.ToString();
+            AppData.Instance.avatarID = avatarID;
+        }
+        if (nickName == "-1")
+        {
+            nickName = MonoSingleton<ConfigManager>.Instance.rankNameConfig.GetRandomName();
+            AppData.Instance.nickName = nickName;
+        }
+        // Saves once so that any newly generated identity values survive a restart.
+        AppData.Instance.SaveData();
+    }
+    /// <summary>
+    /// Start runs after OnEnable, so Login sends the identity filled in above.
+    /// </summary>
+    void Start()
+    {
+        Login();
+    }
+    /// <summary>
+    /// 登录
+    /// </summary>
+    public void Login()
+    {
+        LoginJson loginJson = new LoginJson
+        {
+            rpc = 201,
+            openId = deviceID,
+            avatarUrl = avatarID,
+            userName = nickName
+        };
+        // The server expects the payload wrapped in an object under the key "data".
+        Dictionary<string, LoginJson> data = new Dictionary<string, LoginJson>()
+        {
+            { "data" , loginJson }
+        };
+        var pp = JsonMapper.ToJson(data);
+        StartCoroutine(Send(pp, LoginReciver));
+    }
+    /// <summary>
+    /// 登录返回
+    /// </summary>
+    /// <param name="str"></param>
+    public void LoginReciver(string str)
+    {
+        Debug.Log("登录返回来的数据.." + str);
+        JsonData dd = JsonMapper.ToObject(str);
+        // The msg node is turned into a string here, so this check does not test whether msg holds
+        // openId or rankIndex.
+        JsonData data = dd["msg"].ToString();
+
+        JsonData a = dd["msg"]["openId"];
+        JsonData b = dd["msg"]["rankIndex"];
+        if (data != null)
+        {
+            if (b != null)
+            {
+                AppData.Instance.rankIndex = b.ToString();
+            }
+            if (a != null)
+            {
+                AppData.Instance.deviceID = a.ToString();
+            }
+        }
+        AppData.Instance.SaveData();
+        // A successful login goes straight on to uploading the best score.
+        UploadScore();
+    }
+
+    /// <summary>
+    /// 上传分数
+    /// </summary>
+    public void UploadScore()
+    {
+        UploadScoreJson loginJson = new UploadScoreJson
+        {
+            rpc = 302,
+            openId = deviceID,
+            score = AppData.Instance.maxScore.ToString(),
+        };
+        Dictionary<string, UploadScoreJson> data = new Dictionary<string, UploadScoreJson>()
+        {
+            { "data" , loginJson }
+        };
+        var pp = JsonMapper.ToJson(data);
+        StartCoroutine(Send(pp, LoadScoreReciver));
+    }
+    /// <summary>
+    /// 上传分数返回来的数据
+    /// </summary>
+    /// <param name="str"></param>
+    public void LoadScoreReciver(string str)
+    {
+        Debug.Log("上传分数返回来的数据.." + str);
+        JsonData dd = JsonMapper.ToObject(str);
+        JsonData data = dd["msg"].ToString();
+        JsonData b = dd["msg"]["rankIndex"];
+        if (data != null && b != null)
+        {
+            AppData.Instance.rankIndex = b.ToString();
+        }
+        AppData.Instance.SaveData();
+        // The ranking load only runs after the score upload replies, so the list reflects the new
+        // score.
+        LoadRanking();
+    }
+
+    public delegate void WebRequestBack(string ssid);
+    /// <summary>
+    /// 发送请求
+    /// </summary>
+    /// <param name="dic"></param>
+    /// <param name="reciver"></param>
+    /// <returns></returns>
+    public IEnumerator Send(string dic, WebRequestBack reciver)
+    {
+        Debug.Log("发送的数据.." + dic);
+        UnityWebRequest request = new UnityWebRequest(url, "POST");
+        // Encoding.Default depends on the platform, so non-ASCII names may be sent in different
+        // bytes on different devices.
+        byte[] postBytes = Encoding.Default.GetBytes(dic);
+        UploadHandlerRaw uploader = new UploadHandlerRaw(postBytes);
+        request.uploadHandler = uploader;
+        request.downloadHandler = new DownloadHandlerBuffer();
+        request.SetRequestHeader("Content-Type", "application/json");
+        request.SetRequestHeader("CLEARANCE", "YOUR_CLEARANCE_TOKEN");
+        yield return request.SendWebRequest();
+        if (request.responseCode == 200)
+        {
+            string text = request.downloadHandler.text;
+            if (reciver != null)
+            {
+                reciver(text);
+            }
+        }
+        else
+        {
+            Debug.LogError("错误..");
+        }
+    }
+    /// <summary>
+    /// 加载排行榜
+    /// </summary>
+    public void LoadRanking()
+    {
+        WorldRankings loginJson = new WorldRankings
+        {
+            rpc = 301,
+            openId = deviceID,
+            rankStart = rankingDataList.Count,
+        };
+        loginJson.count = count;
+        loginJson.isSelf = isSelf;
+        Dictionary<string, WorldRankings> data = new Dictionary<string, WorldRankings>()
+        {
+            { "data" , loginJson }
+        };
+
+        var pp = JsonMapper.ToJson(data);
+        StartCoroutine(Send(pp, LoadRankingReciver));
+    }
+    public void LoadRankingReciver(string str)
+    {
+        Debug.Log("排行榜返回来的数据.." + str);
+        JsonData dd = JsonMapper.ToObject(str);
+        JsonData data = dd["msg"]["randsData"];
+        for (int i = 0; i < data.Count; i++)
+        {
+            JsonData openId = data[i]["openId"];
+            JsonData score = data[i]["score"];
+            JsonData userName = data[i]["userName"];
+            JsonData avatarId = data[i]["avatarUrl"];
+            JsonData rankIndex = data[i]["rankIndex"];
+
+            Constants.RankInfo info = new Constants.RankInfo
+            {
+                rankIndex = int.Parse(rankIndex.ToString()),
+                rankScore = int.Parse(score.ToString()),
+                nickName = userName == null ? "未知" : userName.ToString(),
+                headImage = avatarId == null ? "1" : avatarId.ToString(),
+                rankBg = openId.ToString() == deviceID ? "bg_01" : "bg_02",
+            };
+
+            // Rows are appended and never cleared, so calling this again adds a further page.
+            rankingDataList.Add(info);
+        }
+        AppData.Instance.SaveData();
+    }
+}

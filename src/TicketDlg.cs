@@ -1,0 +1,65 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+using Enums;
+using Constants;
+
+public class TicketDlg : BaseDlg
+{
+    [SerializeField, Header("爱心人士")]
+    private Text heartPeopleCount=null;
+    [SerializeField, Header("爱心加成")]
+    private Text heartTicket= null;
+    private float timer;
+    private float offset=0;
+    private float temp=0;
+
+    public override void OnShow(object objs)
+    {
+        base.OnShow(objs);
+        temp = 0;
+        offset = 0;
+        MonoSingleton<CruiseMgr>.Instance.LoadVisiter();
+        StartCoroutine(Timer());
+        // The bonus is the ark level ticket plus all farm tickets plus all pet tickets.
+        heartTicket.text = "+" + (MonoSingleton<ConfigManager>.Instance.arkConfig.GetArkInfo(AppData.Instance.arkLv).arkTicket + MonoSingleton<FarmMgr>.Instance.GetAllFarmTicket() + MonoSingleton<FarmMgr>.Instance.GetAllPetTicket()).ToString();
+        // Closes itself after 5 seconds, about 1 second after the 4-second count-up ends.
+        Invoke("OnHide", 5f);
+    }
+
+    public override void OnHide()
+    {
+        base.OnHide();
+        StopAllCoroutines();
+        // Hiding always opens the door dialog next.
+        MonoSingleton<UIMgr>.Instance.ShowDlg(DlgId.DlgOpenDoor);
+
+    }
+    IEnumerator Timer()
+    {
+        // Waits one frame so LoadVisiter has filled nowVisiters before it is counted.
+        yield return null;
+        timer = 4f;
+        // The step per frame is visitors / 240, so the count reaches the total in 240 frames. That
+        // is 4 seconds at 60 fps. At a lower frame rate the 4-second timer ends before the total
+        // is reached.
+        offset = MonoSingleton<CruiseMgr>.Instance.nowVisiters.Count / 240f;
+        while (timer>0)
+        {
+            temp += offset;
+            string tempText = "X" + Mathf.FloorToInt(temp).ToString();
+            // The sound and the scale animation play only when the shown whole number changes.
+            if (tempText!=heartPeopleCount.text)
+            {
+                heartPeopleCount.text = tempText;
+                MonoSingleton<SoundManager>.Instance.Play(SoundId.SoundTicketUp);
+                heartPeopleCount.gameObject.GetComponent<Animator>().Play("PeopleScale");
+            }
+            timer -= Time.deltaTime;
+            yield return null;
+        }
+    }
+    
+}
