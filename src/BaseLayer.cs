@@ -10,7 +10,7 @@ public class BaseLayer : MonoBehaviour
     /// <summary>
     /// 存储层的参数
     /// </summary>
-    protected object _params;
+    protected object[] _params;
 
     protected virtual void Awake()
     {
