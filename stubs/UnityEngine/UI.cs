@@ -135,6 +135,9 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] bool _isOn;
 
+        /// <summary>A click: the new value is set, then the scene's listener runs, then onValueChanged.</summary>
+        internal void SetSilently(bool value) => _isOn = value;
+
         /// <summary>A change calls onValueChanged, as in Unity.</summary>
         public bool isOn
         {
@@ -159,6 +162,8 @@ namespace UnityEngine.UI
         public float minValue;
         [SerializeField] float _maxValue = 1;
         [SerializeField] float _value;
+
+        internal void SetSilently(float value) => _value = Mathf.Clamp(value, minValue, _maxValue);
 
         public float maxValue
         {
