@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -23,7 +24,7 @@ namespace RankServer
             public int Score;
         }
 
-        // Kept in registration order; ranking sorts a copy stably, so ties keep that order.
+        // Kept in registration order.
         private readonly List<Player> _players = new List<Player>();
         private readonly object _lock = new object();
         private readonly HttpListener _listener = new HttpListener();
@@ -52,18 +53,8 @@ namespace RankServer
 
         public void Dispose()
         {
-            if (_listener.IsListening)
-            {
-                _listener.Stop();
-            }
-            _listener.Close();
-            try
-            {
-                _loop?.Wait(2000);
-            }
-            catch (AggregateException)
-            {
-            }
+            _listener.Close(); // Stops listening; Loop then sees GetContext throw and returns.
+            _loop?.Wait(2000);
         }
 
         private void Loop()
@@ -89,12 +80,7 @@ namespace RankServer
             string body;
             try
             {
-                string text;
-                using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-                {
-                    text = reader.ReadToEnd();
-                }
-                body = Answer(text);
+                body = Answer(new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd());
             }
             catch (Exception)
             {
@@ -104,16 +90,13 @@ namespace RankServer
             }
             try
             {
-                byte[] bytes = Encoding.UTF8.GetBytes(body);
                 context.Response.StatusCode = status;
                 context.Response.ContentType = "application/json";
-                context.Response.ContentLength64 = bytes.Length;
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
+                context.Response.Close(Encoding.UTF8.GetBytes(body), false);
             }
             catch (Exception)
             {
-                // The client went away; nothing to do.
+                // The client went away.
             }
         }
 
@@ -128,7 +111,7 @@ namespace RankServer
             {
                 if (rpc == 201)
                 {
-                    Player player = Find(openId) ?? Add(openId, 0);
+                    Player player = FindOrAdd(openId, 0);
                     player.UserName = ReadString(data, "userName");
                     player.AvatarUrl = ReadString(data, "avatarUrl");
                     msg["openId"] = openId;
@@ -137,7 +120,7 @@ namespace RankServer
                 else if (rpc == 302)
                 {
                     int score = ReadInt(data, "score");
-                    Player player = Find(openId) ?? Add(openId, score);
+                    Player player = FindOrAdd(openId, score);
                     player.Score = Math.Max(player.Score, score);
                     msg["rankIndex"] = Ranked().IndexOf(player);
                 }
@@ -170,26 +153,22 @@ namespace RankServer
             return answer;
         }
 
-        private Player Find(string openId)
+        // An unknown openId is registered with this score, name "" and avatar "1".
+        private Player FindOrAdd(string openId, int score)
         {
-            return _players.Find(p => p.OpenId == openId);
-        }
-
-        private Player Add(string openId, int score)
-        {
-            var player = new Player { OpenId = openId, UserName = "", AvatarUrl = "1", Score = score };
-            _players.Add(player);
+            Player player = _players.Find(p => p.OpenId == openId);
+            if (player == null)
+            {
+                player = new Player { OpenId = openId, UserName = "", AvatarUrl = "1", Score = score };
+                _players.Add(player);
+            }
             return player;
         }
 
+        // OrderByDescending is a stable sort, so equal scores keep registration order.
         private List<Player> Ranked()
         {
-            var ranked = new List<Player>(_players);
-            // List.Sort is not stable, so ties fall back to registration order explicitly.
-            ranked.Sort((a, b) => a.Score != b.Score
-                ? b.Score.CompareTo(a.Score)
-                : _players.IndexOf(a).CompareTo(_players.IndexOf(b)));
-            return ranked;
+            return _players.OrderByDescending(p => p.Score).ToList();
         }
 
         // Accepts a JSON number or a string holding an integer (the game sends score as a string).
@@ -233,9 +212,7 @@ namespace RankServer
                 };
                 Task.Run(() =>
                 {
-                    while (Console.In.ReadLine() != null)
-                    {
-                    }
+                    Console.In.ReadToEnd();
                     stop.Set();
                 });
                 stop.Wait();

@@ -310,7 +310,7 @@ namespace UnityEngine
             for (Type k = t; k != null && k != typeof(object) && k != typeof(Object); k = k.BaseType)
             {
                 list.AddRange(k.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly && IsSerializable(f.FieldType)));
+                    .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && IsSerializable(f.FieldType)));
             }
             return _fields[t] = list.ToArray();
         }
