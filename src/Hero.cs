@@ -515,6 +515,7 @@ public class Hero : MonoSingleton<Hero>
     {
         if(!AppData.Instance.completeGuids.Contains(Constants.GuideId.SavePet))
         {
+            MonoSingleton<EventCenter>.Instance.TriggerEvent(EventCenter.EventKey.Auxiliy, Constants.GuideId.Auxiliy);
         }
     }
         //人物打开/朝向

@@ -1,41 +1,69 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Text;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// Starts the Player on a data folder with a command script, as a user at the console would, and
+/// Starts the Player on a data folder and types commands to it, as a user at the console would, then
 /// reads what it printed and the save it left.
 /// </summary>
 public sealed class PlayerRun
 {
     public readonly string Data;
-    public string Output { get; private set; }
+    readonly StringBuilder _output = new StringBuilder();
+    Process _player;
 
     public PlayerRun(string data = null)
     {
         Data = data ?? Path.Combine(Path.GetTempPath(), "ark-" + Guid.NewGuid().ToString("N"));
     }
 
-    public PlayerRun Play(string script, int seed = 1, string rankUrl = null)
+    public string Output => _output.ToString();
+
+    public PlayerRun Open(int seed = 1, string rankUrl = null)
     {
         string args = $"\"{Path.Combine(AppContext.BaseDirectory, "Player.dll")}\" --data \"{Data}\" --seed {seed}";
         if (rankUrl != null) args += " --rank-url " + rankUrl;
-        var info = new ProcessStartInfo("dotnet", args)
+        _player = Process.Start(new ProcessStartInfo("dotnet", args)
         {
             RedirectStandardInput = true,
             RedirectStandardOutput = true,
-            StandardOutputEncoding = System.Text.Encoding.UTF8,
-        };
-        using Process p = Process.Start(info);
-        var output = p.StandardOutput.ReadToEndAsync();
-        p.StandardInput.Write(script.Replace(";", "\n") + "\n");
-        p.StandardInput.Close();
-        Assert.True(p.WaitForExit(240000), "the Player did not end");
-        Output = output.Result;
+            StandardOutputEncoding = Encoding.UTF8,
+        });
         return this;
     }
+
+    /// <summary>Types the commands (';' between them) and returns what they printed.</summary>
+    public string Ask(string commands)
+    {
+        _player.StandardInput.Write(commands.Replace(";", "\n") + "\nwait 0\n");
+        _player.StandardInput.Flush();
+        var said = new StringBuilder();
+        for (string line; (line = _player.StandardOutput.ReadLine()) != "> wait 0";)
+        {
+            Assert.True(line != null, "the Player ended: " + said);
+            said.AppendLine(line);
+        }
+        _output.Append(said);
+        return said.ToString();
+    }
+
+    /// <summary>Types quit, or lets the input end, and waits for the Player to stop.</summary>
+    public PlayerRun Close(string last = "quit")
+    {
+        _player.StandardInput.Write(last + "\n");
+        _player.StandardInput.Close();
+        _output.Append(_player.StandardOutput.ReadToEnd());
+        Assert.True(_player.WaitForExit(60000), "the Player did not end");
+        return this;
+    }
+
+    public PlayerRun Play(string script, int seed = 1, string rankUrl = null) => Open(seed, rankUrl).Close(script.Replace(";", "\n") + "\nquit");
 
     string PrefsPath => Path.Combine(Data, "PlayerPrefs.json");
 
@@ -53,6 +81,38 @@ public sealed class PlayerRun
         return this;
     }
 
-    /// <summary>The lines printed after the last line that starts with marker.</summary>
-    public string After(string marker) => Output.Substring(Output.LastIndexOf(marker, StringComparison.Ordinal));
+    /// <summary>What the last run of the given command printed.</summary>
+    public string After(string command) => Output.Substring(Output.LastIndexOf("> " + command, StringComparison.Ordinal));
+
+    /// <summary>A new game with the first-run tutorial done, started once so that it is saved.</summary>
+    public static PlayerRun Veteran(Action<JsonObject> edit = null) => new PlayerRun().Play("wait 3").Edit(s =>
+    {
+        s["completeGuids"] = new JsonArray(Enumerable.Range(1, 13).Select(i => (JsonNode)i).ToArray());
+        s["lastDailyDay"] = DateTime.Now.Day;
+        edit?.Invoke(s);
+    });
+
+    /// <summary>The world position `look OBJECT` printed for the shown object of that name.</summary>
+    public static float[] Position(string look, string name)
+    {
+        Match m = Regex.Match(look, "^" + Regex.Escape(name) + @" active=True pos=\(([^)]*)\)", RegexOptions.Multiline);
+        Assert.True(m.Success, name + " is not shown in: " + look);
+        return m.Groups[1].Value.Split(", ").Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+    }
+
+    /// <summary>
+    /// Lays the plank towards the next stage, its tip off the stage centre by offset, by reading where
+    /// the hero and the newest shown stage are. Returns what the landing printed.
+    /// </summary>
+    public string Lay(float offset = 0, float settle = 4)
+    {
+        string look = Ask("look Hero;look Stage*");
+        float[] hero = Position(look, "Hero");
+        Match next = Regex.Matches(look, @"^(Stage\S*\(Clone\)(\d+)) active=True", RegexOptions.Multiline)
+            .OrderBy(m => int.Parse(m.Groups[2].Value)).Last();
+        float[] stage = Position(look, next.Groups[1].Value);
+        float gap = MathF.Sqrt(MathF.Pow(stage[0] - hero[0], 2) + MathF.Pow(stage[2] - hero[2], 2));
+        int frames = (int)MathF.Round((gap + offset - 0.46f) / 0.1f);
+        return Ask(FormattableString.Invariant($"press;wait {frames / 60f};release;wait {settle}"));
+    }
 }
