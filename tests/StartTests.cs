@@ -9,7 +9,7 @@ public class StartTests
         var run = new PlayerRun().Play("wait 0.5;look;wait 3;look;quit");
         string splash = run.Output.Split("> look")[1];
         Assert.Contains("layer LayerSplash", splash);
-        string sign = run.After("> look");
+        string sign = run.After("look");
         Assert.Contains("layer LayerSign", sign);
         Assert.Contains("heartCount: 500", sign);
         Assert.Contains("dlg DlgDaily", sign);
@@ -25,6 +25,6 @@ public class StartTests
     {
         var run = new PlayerRun().Play("wait 3;quit").Edit(s => s["heartCount"] = 123);
         run.Play("wait 3;look;quit");
-        Assert.Contains("heartCount: 123", run.After("> look"));
+        Assert.Contains("heartCount: 123", run.After("look"));
     }
 }
