@@ -395,10 +395,10 @@ public class GameLayer : BaseLayer
         StartCoroutine(ScoreCoroutine(value));
 
         //传过来的分数大于最大分，所以更新
-        if (AppData.Instance.maxScore < DynamicData.Instance.score)
+        if (AppData.Instance.maxScore <= DynamicData.Instance.score)
         {
             AppData.Instance.maxScore = DynamicData.Instance.score;
-            // The upload happens only when a new best is set.
+            // The score setter has already raised maxScore, so a run at its best uploads it.
             Net.Instance.UploadScore();
         }
 

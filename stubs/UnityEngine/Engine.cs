@@ -155,11 +155,12 @@ namespace UnityEngine
         public GUIStyleState normal = new GUIStyleState();
     }
 
-    /// <summary>There is no screen here, so OnGUI is never called and a label draws nothing.</summary>
+    /// <summary>No pixels here: the labels OnGUI drew in the last frame are kept as the screen shows them.</summary>
     public static class GUILayout
     {
-        public static void Label(string text, GUIStyle style)
-        {
-        }
+        internal static List<string> shown = new List<string>();
+        internal static List<string> drawing = new List<string>();
+
+        public static void Label(string text, GUIStyle style) => drawing.Add(text);
     }
 }

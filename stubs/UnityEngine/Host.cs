@@ -233,6 +233,12 @@ namespace UnityEngine
             {
                 if (mb.onEnabled && mb.started && !mb.destroyed && mb.update != null) Guard(mb.update);
             }
+            GUILayout.drawing = new List<string>();
+            foreach (MonoBehaviour mb in behaviours.ToList())
+            {
+                if (mb.onEnabled && !mb.destroyed) Call(mb, "OnGUI");
+            }
+            GUILayout.shown = GUILayout.drawing;
             foreach (var call in invokes.Where(i => i.at <= Time.time + 1e-4f).ToList())
             {
                 invokes.Remove(call);
