@@ -135,11 +135,14 @@ public class SceneLifeTests
     }
 
     [Fact]
-    public void TheLogoFollowsTheLanguageTheTaskRefreshTextShowsAndRateBarsFillBlurAndClear()
+    public void TheLogoFollowsTheLanguageFpsAndTheFitterShowTheTaskRefreshTextShowsAndRateBarsFillBlurAndClear()
     {
         var run = PlayerRun.Veteran().Open(seed: 3);
         string logos = run.Ask("wait 3;look LogoCn;look LogoEn");
         Assert.Equal(new[] { "LogoCn" }, Shown(logos));
+        string screen = run.Ask("look;look fitter");
+        Assert.Contains("gui  60.00", screen);
+        Assert.Contains("rect=(-300.00, 800.00) size=(140.00, 80.00)", screen.Split('\n').Single(l => l.StartsWith("fitter ")));
 
         run.Ask("click SignLayer SignBtn;wait 1;call UpgradeCenter SetSelect PetTab;wait 1");
         string Bars(string rate) => BarStates(run.Ask($"call Rate SetRate {rate};look normal;look bokeh"));
