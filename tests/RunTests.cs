@@ -1,8 +1,12 @@
 using System.Linq;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class RunTests
 {
+    const string Start = "wait 3;click SignLayer SignBtn;wait 1;click MainLayer BackDownPanelBtn;click MainLayer StartGameBtn;wait 1";
+
     [Fact]
     public void PlanksScoreByTheLandingAndTheFirstPetIsRescued()
     {
@@ -22,4 +26,108 @@ public class RunTests
         Assert.Equal(1, (int)save["petDatas"][0]["id"]);
         Assert.Equal(new[] { 1 }, save["selectPet"].AsArray().Select(p => (int)p));
     }
+
+    [Fact]
+    public void AShortPlankIsClearedAndALandingCollectsTheStageHeartAndBuildsTheNextStageTurned()
+    {
+        var run = PlayerRun.Veteran().Open(seed: 2);
+        run.Ask(Start);
+        Assert.Matches(new Regex(@"^Stage\w+\(Clone\)1 active=True .*children=heartObj,", RegexOptions.Multiline), run.Ask("look Stage*"));
+
+        run.Ask("press;wait 0.2;release;wait 2");
+        Assert.Contains("Plate(Clone) active=False", run.Ask("look Plate(Clone)"));
+        Assert.Contains("curScore: 分数：0", run.Ask("look"));
+
+        Assert.Contains("best", run.Lay());
+        Assert.Contains("heartCount: 501", run.Ask("look"));
+        string stages = run.Ask("look Stage*");
+        Assert.DoesNotMatch(new Regex(@"^Stage\w+\(Clone\)1 .*heartObj", RegexOptions.Multiline), stages);
+        string landed = Regex.Match(stages, @"^(Stage\w+\(Clone\)1) ", RegexOptions.Multiline).Groups[1].Value;
+        string next = Regex.Match(stages, @"^(Stage\w+\(Clone\)2) active=True .*euler=\(-?0\.00, 270\.00", RegexOptions.Multiline).Groups[1].Value;
+        Assert.NotEmpty(next);
+        float[] a = PlayerRun.Position(stages, landed), b = PlayerRun.Position(stages, next);
+        Assert.Equal(a[2], b[2], 2);
+        Assert.InRange(a[0] - b[0], 4f, 5f);
+        run.Close();
+        Assert.Equal(501, (int)run.Save["heartCount"]);
+        Assert.Equal(1, (int)run.Save["plateCount"]);
+    }
+
+    [Fact]
+    public void TheFirstChestGivesTheFirstMissingHeroAndLaterChestsGiveHearts()
+    {
+        var run = PlayerRun.Veteran(s => s["curMark"] = 48).Open(seed: 3);
+        run.Ask(Start);
+        run.Lay();
+        string chest = run.Ask("look;look heroRoot");
+        Assert.Contains("HeroTip: 恭喜获得新角色小熊", chest);
+        Assert.Contains("children=Hero2(Clone)", chest);
+        run.Ask("click GameLayer EquippedBtn;wait 2");
+        Assert.Contains("heroCount: 2", run.Ask("look"));
+        run.Close();
+        var save = run.Save;
+        Assert.Equal(2, (int)save["selectHero"]);
+        Assert.Equal(new[] { 1, 2 }, save["heroDatas"].AsArray().Select(h => (int)h));
+        Assert.Equal(100, (int)save["nextMark"]);
+
+        run.Edit(s =>
+        {
+            s["curMark"] = 98;
+            s["taskInfos"] = new JsonArray();
+        }).Open(seed: 3);
+        run.Ask(Start);
+        run.Lay(0, settle: 8);
+        string hearts = run.Ask("look");
+        Assert.Contains("heartCount: 600", hearts);
+        Assert.DoesNotContain("HeroTip", hearts);
+        run.Close();
+        save = run.Save;
+        Assert.Equal(200, (int)save["nextMark"]);
+        Assert.Equal(600, (int)save["heartCount"]);
+        Assert.Equal(new[] { 1, 2 }, save["heroDatas"].AsArray().Select(h => (int)h));
+    }
+
+    [Fact]
+    public void ReachingTheMapTargetUnlocksTheDesertAndThePassDialogReturnsToTheArk()
+    {
+        var run = PlayerRun.Veteran().Open(seed: 3);
+        run.Ask(Start);
+        for (int i = 0; i < 6; i++)
+        {
+            run.Lay();
+        }
+        Assert.DoesNotContain("dlg DlgPass", run.Ask("look"));
+        run.Lay();
+        string pass = run.Ask("look");
+        Assert.Contains("levelRate: 100%", pass);
+        Assert.Contains("envText: 恭喜解锁新场景沙漠", pass);
+        run.Ask("click PassDlg;wait 1");
+        string ark = run.Ask("look");
+        Assert.Contains("layer LayerMain", ark);
+        Assert.DoesNotContain("dlg DlgPass", ark);
+        run.Close();
+        var save = run.Save;
+        Assert.Equal(1, (int)save["env"]);
+        Assert.Equal(new[] { 0, 1 }, save["unlockEnvs"].AsArray().Select(e => (int)e));
+        Assert.Equal(new[] { 2 }, save["lockMaps"].AsArray().Select(e => (int)e));
+    }
+
+    [Fact]
+    public void TheHelperGuideGivesFivePlanksWithoutAnAdAndEachPressUsesOne()
+    {
+        var run = PlayerRun.Veteran(s => s["completeGuids"] = new JsonArray(1, 2, 5, 6, 7, 8, 9, 10, 11, 12, 13)).Open(seed: 3);
+        run.Ask(Start);
+        run.Lay();
+        Assert.DoesNotContain("click:", run.Ask("wait 2;click GameLayer AuxCountBtn;wait 1"));
+        Assert.DoesNotContain("showAd(Interstitial", run.After("click GameLayer AuxCountBtn"));
+        Assert.Equal(5, HelperIcons(run));
+        run.Lay();
+        Assert.Equal(4, HelperIcons(run));
+        run.Close();
+        var save = run.Save;
+        Assert.Equal(4, (int)save["auxiliaryCount"]);
+        Assert.Contains(3, save["completeGuids"].AsArray().Select(g => (int)g));
+    }
+
+    static int HelperIcons(PlayerRun run) => Regex.Matches(run.Ask("look AuxRoot"), @"auxObj\(Clone\)").Count;
 }
