@@ -26,7 +26,6 @@ namespace UnityEngine
         public static float deltaTime => 1f / 60;
         public static float time => Host.frame / 60f;
         public static float realtimeSinceStartup => time;
-        public static int frameCount => Host.frame;
     }
 
     public static class Screen

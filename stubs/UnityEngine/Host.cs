@@ -12,8 +12,6 @@ namespace UnityEngine
 {
     internal sealed class SceneData
     {
-        static int _next = 1;
-        public readonly int handle = _next++;
         public string name;
         public bool loaded = true;
     }
@@ -144,7 +142,7 @@ namespace UnityEngine
             if (ps.Length == 1 && args[0] is AnimationEvent e)
             {
                 Type t = ps[0].ParameterType;
-                args = new[] { t == typeof(string) ? e.stringParameter : t == typeof(int) ? e.intParameter : t == typeof(float) ? (object)e.floatParameter : e };
+                args = new[] { t == typeof(string) ? e.stringParameter : (object)e };
             }
             Guard(() => m.Invoke(target, ps.Length == 0 ? null : args));
         }
@@ -476,7 +474,6 @@ namespace UnityEngine
     {
         internal bool done;
         public virtual bool isDone => done;
-        public float progress => isDone ? 1 : 0;
     }
 
     /// <summary>Runs an IEnumerator as Unity does: null waits a frame, other waits as they say.</summary>

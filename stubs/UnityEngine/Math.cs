@@ -69,7 +69,6 @@ namespace UnityEngine
         public Vector3 normalized => magnitude > 1e-5f ? this / magnitude : zero;
 
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) =>
             new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
@@ -312,6 +311,5 @@ namespace UnityEngine
 
         public static float Range(float min, float max) => min + (float)_random.NextDouble() * (max - min);
 
-        public static float value => (float)_random.NextDouble();
     }
 }

@@ -12,15 +12,12 @@ namespace UnityEngine
         public string functionName;
         public float time;
         public string stringParameter;
-        public int intParameter;
-        public float floatParameter;
     }
 
     /// <summary>Blank: it has no curves, only a length (1 s unless set) and events.</summary>
     public sealed class AnimationClip : Object
     {
         public float length = 1;
-        public bool legacy = true;
         [SerializeField] List<AnimationEvent> _events = new List<AnimationEvent>();
 
         public AnimationEvent[] events => _events.ToArray();

@@ -186,10 +186,8 @@ namespace UnityEngine
 
         public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type t) => gameObject.GetComponent(t);
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string method, object arg = null) => gameObject.SendMessage(method, arg);
     }
 
     public class Behaviour : Component
@@ -245,7 +243,6 @@ namespace UnityEngine
 
         public void Invoke(string method, float time) => Host.invokes.Add((this, method, Time.time + time));
 
-        public void CancelInvoke() => Host.invokes.RemoveAll(i => i.target == this);
     }
 
     public class ScriptableObject : Object
@@ -263,7 +260,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Transform _parent;
         internal readonly List<Transform> children = new List<Transform>();
@@ -290,8 +287,6 @@ namespace UnityEngine
 
         public Transform root => _parent == null ? this : _parent.root;
         public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         internal IEnumerable<GameObject> Walk()
         {

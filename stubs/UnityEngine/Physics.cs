@@ -259,7 +259,6 @@ namespace UnityEngine
 
         public Texture GetTexture(string name) => _textures.TryGetValue(name, out Texture t) ? t : null;
         public void SetTexture(string name, Texture t) => _textures[name] = t;
-        public Vector2 GetTextureScale(string name) => _scales.TryGetValue(name, out Vector2 v) ? v : new Vector2(1, 1);
         public void SetTextureScale(string name, Vector2 scale) => _scales[name] = scale;
     }
 

@@ -27,7 +27,6 @@ namespace UnityEngine.SceneManagement
 
         public string name => data?.name;
         public bool isLoaded => data != null && data.loaded;
-        public int handle => data?.handle ?? 0;
     }
 
     /// <summary>Scenes are built by the builders the Player registers, at the start of the next frame.</summary>
