@@ -5,6 +5,11 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
+/// Signature of the static score hook; GameLayer subscribes AddScore to it while shown, so raising
+/// it with no layer shown does nothing or throws on a null delegate.
+/// </summary>
+public delegate void DeleAddScore(int nums);
+/// <summary>
 /// HUD layer for a run. OnShow and OnHide pair up the AddScoreUp, HeartUp and HeroDie
 /// subscriptions, so every show must be matched by a hide or AddScore runs twice per hit.
 /// </summary>
