@@ -97,13 +97,15 @@ public class SceneLifeTests
     public void DecorationsTurnEveryFrameAndTheFishSwimsBetweenItsEnds()
     {
         var run = new PlayerRun().Open(seed: 3);
-        var first = Objects(run.Ask("wait 3;look Windmill;look SetOut_0Halo;look Yu"));
-        var later = Objects(run.Ask("wait 0.25;look Windmill;look SetOut_0Halo;look Yu"));
-        Assert.Equal(new[] { "Windmill", "SetOut_0Halo", "Yu" }, first.Select(o => o.name));
+        var first = Objects(run.Ask("wait 3;look Windmill;look SetOut_0Halo;look Yu;look SetOut_0Ring"));
+        var later = Objects(run.Ask("wait 0.25;look Windmill;look SetOut_0Halo;look Yu;look SetOut_0Ring"));
+        Assert.Equal(new[] { "Windmill", "SetOut_0Halo", "Yu", "SetOut_0Ring" }, first.Select(o => o.name));
         Assert.True(first.All(o => o.active));
         Assert.Equal(30, Turned(first[0].euler[1], later[0].euler[1]), 2);
         Assert.Equal(30, Turned(first[1].euler[2], later[1].euler[2]), 2);
         Assert.Equal(-0.25f, later[2].pos[0] - first[2].pos[0], 2);
+        // The ring on the halo turns the other way, so it keeps its angle on screen.
+        Assert.Equal(0, Turned(first[3].euler[2], later[3].euler[2]), 2);
 
         // The fish reaches x = -18, turns about y and swims back towards +18.
         var back = Objects(run.Ask("wait 18;look Yu;wait 1;look Yu"));
