@@ -49,6 +49,7 @@ public class DoorTests
         Assert.Equal(new[] { -21.52f, 43.7f, -71.34f }, PlayerRun.Position(door, "MainCamera"));
 
         // The cruise: the visitors board the ark and walk about on it.
+        Assert.Contains("fireworks active=True", run.Ask("wait 0.5;look fireworks"));
         string cruise = run.Ask("click OpenDoorDlg OpenDoorBtn;wait 3;look Ark;look Visiter*");
         string[] aboard = Regex.Matches(cruise, @"^(Visiter\d+) active=True.*playing=youke_walk", RegexOptions.Multiline)
             .Select(m => m.Groups[1].Value).ToArray();

@@ -93,6 +93,7 @@ namespace UnityEngine
                         c.tracked = true;
                         tracked.Add(c);
                     }
+                    if (c is Animator animator) animator.Enable(active && animator.enabled);
                     if (!(c is MonoBehaviour mb)) continue;
                     if (active && !mb.awoken)
                     {

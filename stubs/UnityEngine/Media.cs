@@ -108,7 +108,16 @@ namespace UnityEngine
     public sealed class Animator : Behaviour, ITick
     {
         [SerializeField] List<AnimationClip> _states = new List<AnimationClip>();
+        [SerializeField] internal AnimationClip defaultState;
         readonly ClipClock _clock = new ClipClock();
+        bool _on;
+
+        /// <summary>On being enabled it starts again from its default state, as Unity's does.</summary>
+        internal void Enable(bool on)
+        {
+            if (on && !_on && defaultState != null) _clock.Play(defaultState);
+            _on = on;
+        }
 
         public void AddState(AnimationClip c) => _states.Add(c);
         public void Play(string stateName) => _clock.Play(Clips.Get(_states, stateName));
