@@ -18,11 +18,11 @@ public class DailyTests
         Assert.Equal(DateTime.Now.Day, (int)save["lastDailyDay"]);
         Assert.Equal(4, (int)save["lastDailyAwardIndex"]);
         Assert.Contains("DailyBtn/Text: 今日已领", claimed);
-        Assert.Contains("interactable=False", Lines(claimed, "DailyBtn").Single(l => l.Contains("children=Text")));
-        Assert.Contains("playing=True", Lines(claimed, "boxAnim").Single(l => l.Contains("active=True")));
+        Assert.Contains("interactable=False", PlayerRun.Lines(claimed, "DailyBtn").Single(l => l.Contains("children=Text")));
+        Assert.Contains("playing=True", PlayerRun.Lines(claimed, "boxAnim").Single(l => l.Contains("active=True")));
         Assert.Contains("SoundChest", claimed);
         string chests = run.Ask("wait 1.5;look dailyChests*");
-        Assert.Equal(new[] { "dailyChests3" }, Lines(chests, "dailyChests").Where(l => l.Contains("active=True")).Select(l => l.Split(' ')[0]));
+        Assert.Equal(new[] { "dailyChests3" }, PlayerRun.Lines(chests, "dailyChests*").Where(l => l.Contains("active=True")).Select(l => l.Split(' ')[0]));
 
         Assert.DoesNotContain("dlg DlgDaily", run.Ask("click DailyDlg HideBtn;look"));
         Assert.Contains("heartCount: 1000", run.Ask("wait 2;look"));
@@ -90,7 +90,4 @@ public class DailyTests
         s["dailyCount"] = slot;
         s["lastDailyAwardIndex"] = slot;
     });
-
-    private static string[] Lines(string output, string name) =>
-        output.Split('\n').Where(l => l.StartsWith(name)).ToArray();
 }

@@ -6,10 +6,8 @@ using Xunit;
 
 public class DoorTests
 {
-    const string ToMainLayer = "wait 3;click SignLayer SignBtn;wait 1;click MainLayer BackDownPanelBtn";
 
     /// <summary>Seconds since 1970 on the local clock, as the game stamps its times.</summary>
-    static ulong Now() => (ulong)(DateTime.Now - new DateTime(1970, 1, 1)).TotalSeconds;
 
     static int Visitors(string look)
     {
@@ -29,7 +27,7 @@ public class DoorTests
             s["farmDatas"][0]["lv"] = 2;
             s["petDatas"] = JsonNode.Parse("[{\"index\":1,\"id\":1,\"lv\":3,\"exp\":0,\"timeGrow\":0}]");
         }).Open(seed: 3);
-        string main = run.Ask(ToMainLayer + ";look OpenDoorBtn;look visitBackTime");
+        string main = run.Ask(PlayerRun.ToMainLayer + ";look OpenDoorBtn;look visitBackTime");
         Assert.Contains("OpenDoorBtn active=True", main);
         Assert.Contains("visitBackTime active=False", main);
 
@@ -67,7 +65,7 @@ public class DoorTests
         Assert.Contains("is not shown", run.Ask("click MainLayer OpenDoorBtn"));
         run.Close();
         Assert.Equal(500 + 12 * n, (int)run.Save["heartCount"]);
-        Assert.InRange((ulong)run.Save["totalTime"], Now() - 60, Now());
+        Assert.InRange((ulong)run.Save["totalTime"], PlayerRun.Now() - 60, PlayerRun.Now());
     }
 
     [Fact]
@@ -81,7 +79,7 @@ public class DoorTests
             s["unlockEnvs"] = new JsonArray(0, 1, 2);
             s["lockMaps"] = new JsonArray();
         }).Open(seed: 5);
-        string door = run.Ask(ToMainLayer + ";click MainLayer OpenDoorBtn;wait 5.1;look");
+        string door = run.Ask(PlayerRun.ToMainLayer + ";click MainLayer OpenDoorBtn;wait 5.1;look");
         int n = Visitors(door);
         Assert.InRange(n, 14, 15);
         Assert.Contains("openDoorTicket: +" + 2 * n, door);
@@ -99,9 +97,9 @@ public class DoorTests
     [Fact]
     public void WhileTheCountdownRunsTheDoorStaysShut()
     {
-        var run = PlayerRun.Veteran(s => s["totalTime"] = Now() - 75);
+        var run = PlayerRun.Veteran(s => s["totalTime"] = PlayerRun.Now() - 75);
         run.Open(seed: 1);
-        string main = run.Ask(ToMainLayer + ";look;click MainLayer OpenDoorBtn;look");
+        string main = run.Ask(PlayerRun.ToMainLayer + ";look;click MainLayer OpenDoorBtn;look");
         Assert.Matches("visitBackTime: 下一批游客到来还有:0分钟(4[0-5])秒", main);
         Assert.Contains("OpenDoorBtn is not shown", main);
         Assert.DoesNotContain("dlg DlgTicket", main);

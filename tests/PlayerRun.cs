@@ -14,6 +14,8 @@ using Xunit;
 /// </summary>
 public sealed class PlayerRun
 {
+    public const string ToMainLayer = "wait 3;click SignLayer SignBtn;wait 1;click MainLayer BackDownPanelBtn";
+    public const string ToRun = ToMainLayer + ";click MainLayer StartGameBtn;wait 1";
     public readonly string Data;
     readonly StringBuilder _output = new StringBuilder();
     Process _player;
@@ -91,6 +93,13 @@ public sealed class PlayerRun
         s["lastDailyDay"] = DateTime.Now.Day;
         edit?.Invoke(s);
     });
+
+    /// <summary>Now as the game saves times: seconds since 1970 on the local clock.</summary>
+    public static ulong Now() => (ulong)(DateTime.Now - new DateTime(1970, 1, 1)).TotalSeconds;
+
+    /// <summary>The lines `look OBJECT` printed for objects of that name, or starting with it when it ends in *.</summary>
+    public static string[] Lines(string look, string name) =>
+        look.Split('\n').Where(l => l.StartsWith(name.EndsWith("*") ? name.TrimEnd('*') : name + " active=")).ToArray();
 
     /// <summary>The world position `look OBJECT` printed for the shown object of that name.</summary>
     public static float[] Position(string look, string name)

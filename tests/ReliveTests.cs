@@ -7,13 +7,12 @@ using Xunit;
 
 public class ReliveTests
 {
-    const string Start = "wait 3;click SignLayer SignBtn;wait 1;click MainLayer BackDownPanelBtn;click MainLayer StartGameBtn;wait 1";
 
     [Fact]
     public void HeartsBuyAReliveOnTheStageThenOnlyAWatchedVideoUntilTheDearerThirdRelive()
     {
         var run = PlayerRun.Veteran(s => s["heartCount"] = 1000).Open(seed: 3);
-        run.Ask(Start);
+        run.Ask(PlayerRun.ToRun);
         run.Lay();
         run.Lay();
         Assert.Contains("petSlider(Clone) active=True", run.Ask("look petSlider*"));
@@ -56,7 +55,7 @@ public class ReliveTests
     public void TooFewHeartsShowATipAndTheCountdownEndsInTheSettlement()
     {
         var run = PlayerRun.Veteran(s => s["heartCount"] = 100).Open(seed: 3);
-        run.Ask(Start);
+        run.Ask(PlayerRun.ToRun);
         run.Lay(2, settle: 3);
         run.Ask("click ReliveDlg CoinReliveBtn;wait 0.2");
         string tip = run.Ask("look;look effectRoot;look redBg");
@@ -81,7 +80,7 @@ public class ReliveTests
     public void SettlementShowsTheRunItsVideoChestPaysThreeHundredAndRestartReturnsToTheArk()
     {
         var run = PlayerRun.Veteran().Open(seed: 3);
-        run.Ask(Start);
+        run.Ask(PlayerRun.ToRun);
         for (int i = 0; i < 4; i++)
         {
             run.Lay();
@@ -113,15 +112,15 @@ public class ReliveTests
     [Fact]
     public void OpenDoorShowsOnlyOnceTheVisitorsAreDueAndOpensTheDoorsOnTheArk()
     {
-        var run = PlayerRun.Veteran(s => s["totalTime"] = Now()).Open(seed: 3);
-        run.Ask(Start);
+        var run = PlayerRun.Veteran(s => s["totalTime"] = PlayerRun.Now()).Open(seed: 3);
+        run.Ask(PlayerRun.ToRun);
         run.Lay(2, settle: 3);
         run.Ask("click ReliveDlg SkipBtn;wait 0.5");
         Assert.Contains("OpenDoorBtn is not shown", run.Ask("click SettlementDlg OpenDoorBtn"));
         run.Close();
 
         run.Edit(s => s["totalTime"] = 0).Open(seed: 3);
-        run.Ask(Start);
+        run.Ask(PlayerRun.ToRun);
         run.Lay(2, settle: 3);
         run.Ask("click ReliveDlg SkipBtn;wait 0.5;click SettlementDlg OpenDoorBtn;wait 4");
         string ark = run.Ask("look;look MainCamera");
@@ -136,7 +135,7 @@ public class ReliveTests
     public void PauseContinuesTheRunOrReturnsToTheArk()
     {
         var run = PlayerRun.Veteran().Open(seed: 3);
-        run.Ask(Start);
+        run.Ask(PlayerRun.ToRun);
         run.Lay();
         run.Lay();
         Assert.Contains("showAd(Interstitial, 5)", run.Ask("click GameLayer PauseBtn;wait 0.5"));
@@ -161,7 +160,7 @@ public class ReliveTests
     public void EarlyDeathsInTheFirstRunRestartTheRunAndItsGuideStep()
     {
         var run = PlayerRun.Veteran(s => s["completeGuids"] = new JsonArray(1, 2, 3, 5, 6, 7, 8, 9, 10, 11, 12, 13)).Open(seed: 3);
-        run.Ask(Start);
+        run.Ask(PlayerRun.ToRun);
         for (int death = 0; death < 2; death++)
         {
             run.Lay(2, settle: 4);
@@ -184,5 +183,4 @@ public class ReliveTests
     static float Fill(string look) => float.Parse(Regex.Match(look, @"^redBg active=True .*fill=([\d.]+)", RegexOptions.Multiline).Groups[1].Value, CultureInfo.InvariantCulture);
 
     /// <summary>Seconds since 1970 in local time, as Utils.GetDateTime gives them.</summary>
-    static ulong Now() => (ulong)(DateTime.Now - new DateTime(1970, 1, 1)).TotalSeconds;
 }

@@ -5,7 +5,6 @@ using Xunit;
 
 public class RunTests
 {
-    const string Start = "wait 3;click SignLayer SignBtn;wait 1;click MainLayer BackDownPanelBtn;click MainLayer StartGameBtn;wait 1";
 
     [Fact]
     public void PlanksScoreByTheLandingAndTheFirstPetIsRescued()
@@ -31,7 +30,7 @@ public class RunTests
     public void AShortPlankIsClearedAndALandingCollectsTheStageHeartAndBuildsTheNextStageTurned()
     {
         var run = PlayerRun.Veteran().Open(seed: 2);
-        run.Ask(Start);
+        run.Ask(PlayerRun.ToRun);
         Assert.Matches(new Regex(@"^Stage\w+\(Clone\)1 active=True .*children=heartObj,", RegexOptions.Multiline), run.Ask("look Stage*"));
 
         run.Ask("press;wait 0.2;release;wait 2");
@@ -57,7 +56,7 @@ public class RunTests
     public void TheFirstChestGivesTheFirstMissingHeroAndLaterChestsGiveHearts()
     {
         var run = PlayerRun.Veteran(s => s["curMark"] = 48).Open(seed: 3);
-        run.Ask(Start);
+        run.Ask(PlayerRun.ToRun);
         run.Lay();
         string chest = run.Ask("look;look heroRoot");
         Assert.Contains("HeroTip: 恭喜获得新角色小熊", chest);
@@ -75,7 +74,7 @@ public class RunTests
             s["curMark"] = 98;
             s["taskInfos"] = new JsonArray();
         }).Open(seed: 3);
-        run.Ask(Start);
+        run.Ask(PlayerRun.ToRun);
         run.Lay(0, settle: 8);
         string hearts = run.Ask("look");
         Assert.Contains("heartCount: 600", hearts);
@@ -91,7 +90,7 @@ public class RunTests
     public void ReachingTheMapTargetUnlocksTheDesertAndThePassDialogReturnsToTheArk()
     {
         var run = PlayerRun.Veteran().Open(seed: 3);
-        run.Ask(Start);
+        run.Ask(PlayerRun.ToRun);
         for (int i = 0; i < 6; i++)
         {
             run.Lay();
@@ -116,7 +115,7 @@ public class RunTests
     public void TheHelperGuideGivesFivePlanksWithoutAnAdAndEachPressUsesOne()
     {
         var run = PlayerRun.Veteran(s => s["completeGuids"] = new JsonArray(1, 2, 5, 6, 7, 8, 9, 10, 11, 12, 13)).Open(seed: 3);
-        run.Ask(Start);
+        run.Ask(PlayerRun.ToRun);
         run.Lay();
         Assert.DoesNotContain("click:", run.Ask("wait 2;click GameLayer AuxCountBtn;wait 1"));
         Assert.DoesNotContain("showAd(Interstitial", run.After("click GameLayer AuxCountBtn"));

@@ -8,7 +8,6 @@ using Xunit;
 
 public class SceneLifeTests
 {
-    const string ToMainLayer = "wait 3;click SignLayer SignBtn;wait 1;click MainLayer BackDownPanelBtn";
 
     /// <summary>Name, shown state, position and angles of each object a look printed.</summary>
     static List<(string name, bool active, float[] pos, float[] euler)> Objects(string look) =>
@@ -34,7 +33,7 @@ public class SceneLifeTests
             s["unlockEnvs"] = new JsonArray(0, 1);
             s["lockMaps"] = new JsonArray(2);
         }).Open(seed: 3);
-        string snow = run.Ask(ToMainLayer + ";look Sky*;look Ark1Env*;look Farm1Lv0Env*;look EnvSnow;look EnvDesert");
+        string snow = run.Ask(PlayerRun.ToMainLayer + ";look Sky*;look Ark1Env*;look Farm1Lv0Env*;look EnvSnow;look EnvDesert");
         Assert.Equal(new[] { "SkyEnvSnow", "Ark1Env0", "Farm1Lv0Env0", "EnvSnow" }, Shown(snow));
 
         run.Ask("click MainLayer MapBtn;wait 1;call MapLayer OnBottomBtnMapSelectLisitener;wait 1;click MapLayer StartBtn;wait 2");
@@ -75,7 +74,7 @@ public class SceneLifeTests
     public void OpeningTheDoorsSpinsTheCoinsAndVisitorsWalkToTheDeckPoints()
     {
         var run = PlayerRun.Veteran().Open(seed: 3);
-        run.Ask(ToMainLayer + ";click MainLayer OpenDoorBtn;wait 0.3");
+        run.Ask(PlayerRun.ToMainLayer + ";click MainLayer OpenDoorBtn;wait 0.3");
         var coins = Objects(run.Ask("look openDoorCoins0;wait 0.25;look openDoorCoins0"));
         Assert.True(coins.All(c => c.active));
         Assert.Equal(30, Turned(coins[0].euler[1], coins[1].euler[1]), 2);
@@ -119,7 +118,7 @@ public class SceneLifeTests
     public void AHeroFallingIntoTheWaterSplashesAndTheSettlementShowsItsAdItem()
     {
         var run = PlayerRun.Veteran().Open(seed: 3);
-        run.Ask(ToMainLayer + ";click MainLayer StartGameBtn;wait 1");
+        run.Ask(PlayerRun.ToMainLayer + ";click MainLayer StartGameBtn;wait 1");
         run.Lay(-2f, 2);
         string fall = run.Ask("look effectRoot;look Hero1(Clone);look Spray(Clone)");
         Assert.Contains("SoundFalling", fall);

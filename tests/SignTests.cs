@@ -108,17 +108,14 @@ public class SignTests
 
         string farm = run.Ask("click SignLayer SignBtn;wait 1;click FarmUpgrade UpgrageFarmBtn;look;look img");
         Assert.Contains("dlg DlgUpSuccess", farm);
-        Assert.Contains("playing=UpSuccessed", Lines(farm, "img").Last());
+        Assert.Contains("playing=UpSuccessed", PlayerRun.Lines(farm, "img").Last());
         Assert.Contains("dlg DlgUpSuccess", run.Ask("wait 1.9;look"));
         Assert.DoesNotContain("dlg DlgUpSuccess", run.Ask("wait 0.2;look"));
         string pet = run.Ask("call UpgradeCenter SetSelect PetTab;click PetUpgrade UpgragePetBtn;look;look img");
         Assert.Contains("dlg DlgUpSuccess", pet);
-        Assert.Contains("playing=UpPetSuccess", Lines(pet, "img").Last());
+        Assert.Contains("playing=UpPetSuccess", PlayerRun.Lines(pet, "img").Last());
         run.Close();
     }
 
-    private static string[] Lines(string output, string name) =>
-        output.Split('\n').Where(l => l.StartsWith(name + " active=")).ToArray();
-
-    private static string Line(string output, string name) => Lines(output, name).Single();
+    private static string Line(string output, string name) => PlayerRun.Lines(output, name).Single();
 }

@@ -6,13 +6,12 @@ using Xunit;
 
 public class TaskTests
 {
-    const string Main = "wait 3;click SignLayer SignBtn;wait 1;click MainLayer BackDownPanelBtn";
 
     [Fact]
     public void TheTaskDialogListsTheHeldTasksWithProgressRewardAndRefillCountdown()
     {
         var run = PlayerRun.Veteran(s => s["plateCount"] = 2).Open(seed: 3);
-        run.Ask(Main + ";click MainLayer TaskBtn;wait 1");
+        run.Ask(PlayerRun.ToMainLayer + ";click MainLayer TaskBtn;wait 1");
         string list = run.Ask("look");
         Assert.Contains("dlg DlgTask", list);
         Assert.Matches(@"timeBack: (5小时59分|6小时0分)后刷新", list);
@@ -27,7 +26,7 @@ public class TaskTests
     [Fact]
     public void TheTaskDialogAddsATaskWhenItsSixHoursAreOver()
     {
-        ulong now = Now();
+        ulong now = PlayerRun.Now();
         var run = PlayerRun.Veteran(s =>
         {
             s["taskInfos"] = new JsonArray(s["taskInfos"][0].DeepClone());
@@ -35,7 +34,7 @@ public class TaskTests
             s["outTime"] = now - 7 * 3600 + 60;
         });
         run.Open(seed: 3);
-        run.Ask(Main + ";click MainLayer TaskBtn;wait 1");
+        run.Ask(PlayerRun.ToMainLayer + ";click MainLayer TaskBtn;wait 1");
         Assert.Matches(@"timeBack: (5小时59分|6小时0分)后刷新", run.Ask("look"));
         run.Ask("click TaskDlg HideBtn;wait 0.5;click MainLayer TaskBtn;wait 1");
         Assert.Equal(2, Regex.Matches(run.Ask("look"), @"taskItem\(Clone\)/taskText").Count);
@@ -47,7 +46,7 @@ public class TaskTests
     public void AReachedTaskInTheRunTipIsPaidOnceAndLeavesTheList()
     {
         var run = PlayerRun.Veteran().Open(seed: 3);
-        run.Ask(Main + ";click MainLayer StartGameBtn;wait 1");
+        run.Ask(PlayerRun.ToMainLayer + ";click MainLayer StartGameBtn;wait 1");
         Assert.Contains("dlg DlgTaskTip", run.Ask("look"));
         run.Ask("wait 4");
         Assert.Contains("AuxCountBtn active=True", run.Ask("look AuxCountBtn"));
@@ -81,7 +80,7 @@ public class TaskTests
     [Fact]
     public void TimeAwayAddsOneTaskPerSixHoursUpToThreeAtStartAndOnTheRunTip()
     {
-        ulong before = Now();
+        ulong before = PlayerRun.Now();
         var run = PlayerRun.Veteran(s =>
         {
             s["taskInfos"] = new JsonArray();
@@ -96,10 +95,10 @@ public class TaskTests
         run.Edit(s =>
         {
             s["taskInfos"] = new JsonArray(s["taskInfos"][0].DeepClone());
-            s["curTime"] = Now() - 7 * 3600;
-            s["outTime"] = Now() - 7 * 3600 + 60;
+            s["curTime"] = PlayerRun.Now() - 7 * 3600;
+            s["outTime"] = PlayerRun.Now() - 7 * 3600 + 60;
         }).Open(seed: 3);
-        run.Ask(Main + ";click MainLayer StartGameBtn;wait 1");
+        run.Ask(PlayerRun.ToMainLayer + ";click MainLayer StartGameBtn;wait 1");
         Assert.Equal(2, Regex.Matches(run.Ask("look"), @"taskItem\(Clone\)/taskTip").Count);
         run.Close();
         Assert.Equal(2, run.Save["taskInfos"].AsArray().Count);
@@ -109,5 +108,4 @@ public class TaskTests
     static Regex Row(string text, int reward) => new Regex($@"taskItem\(Clone\)/taskText: {Regex.Escape(text)}\r?\n\s*taskItem\(Clone\)/heartReward: \+{reward}\r?\n");
 
     /// <summary>Seconds since 1970 in local time, as Utils.GetDateTime gives them.</summary>
-    static ulong Now() => (ulong)(DateTime.Now - new DateTime(1970, 1, 1)).TotalSeconds;
 }

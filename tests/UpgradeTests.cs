@@ -10,7 +10,7 @@ public class UpgradeTests
     static JsonNode Pets(params (int id, int lv)[] pets) =>
         new JsonArray(pets.Select((p, i) => JsonNode.Parse($"{{\"index\":{i + 1},\"id\":{p.id},\"lv\":{p.lv},\"exp\":0,\"timeGrow\":0}}")).ToArray());
 
-    static string Line(string look, string name) => look.Split('\n').First(l => l.StartsWith(name + " "));
+    static string Line(string look, string name) => PlayerRun.Lines(look, name).First();
 
     [Fact]
     public void TappingTheArkAFarmOrAPetOpensItsPanelAndAnythingElseClosesIt()
