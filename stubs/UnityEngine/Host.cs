@@ -83,39 +83,37 @@ namespace UnityEngine
 
         static void RefreshOne(GameObject go, bool stopCoroutines)
         {
+            bool active = go.activeInHierarchy && go.inWorld;
+            foreach (Component c in go.components.ToList())
             {
-                bool active = go.activeInHierarchy && go.inWorld;
-                foreach (Component c in go.components.ToList())
+                if (c.destroyed) continue;
+                if (!c.tracked && (c is ITick || c is Collider || c is Rigidbody))
                 {
-                    if (c.destroyed) continue;
-                    if (!c.tracked && (c is ITick || c is Collider || c is Rigidbody))
-                    {
-                        c.tracked = true;
-                        tracked.Add(c);
-                    }
-                    if (c is Animator animator) animator.Enable(active && animator.enabled);
-                    if (!(c is MonoBehaviour mb)) continue;
-                    if (active && !mb.awoken)
-                    {
-                        mb.awoken = true;
-                        behaviours.Add(mb);
-                        MethodInfo update = FindMethod(mb.GetType(), "Update", 0);
-                        if (update != null) mb.update = (Action)Delegate.CreateDelegate(typeof(Action), mb, update);
-                        Call(mb, "Awake");
-                    }
-                    bool should = active && mb.enabled && !mb.destroyed && go.activeInHierarchy;
-                    if (should && !mb.onEnabled)
-                    {
-                        mb.onEnabled = true;
-                        Call(mb, "OnEnable");
-                    }
-                    else if (!should && mb.onEnabled)
-                    {
-                        mb.onEnabled = false;
-                        Call(mb, "OnDisable");
-                    }
-                    if (!go.activeInHierarchy && stopCoroutines) mb.StopAllCoroutines();
+                    c.tracked = true;
+                    tracked.Add(c);
                 }
+                if (c is Animator animator) animator.Enable(active && animator.enabled);
+                if (!(c is MonoBehaviour mb)) continue;
+                if (active && !mb.awoken)
+                {
+                    mb.awoken = true;
+                    behaviours.Add(mb);
+                    MethodInfo update = FindMethod(mb.GetType(), "Update", 0);
+                    if (update != null) mb.update = (Action)Delegate.CreateDelegate(typeof(Action), mb, update);
+                    Call(mb, "Awake");
+                }
+                bool should = active && mb.enabled && !mb.destroyed;
+                if (should && !mb.onEnabled)
+                {
+                    mb.onEnabled = true;
+                    Call(mb, "OnEnable");
+                }
+                else if (!should && mb.onEnabled)
+                {
+                    mb.onEnabled = false;
+                    Call(mb, "OnDisable");
+                }
+                if (!active && stopCoroutines) mb.StopAllCoroutines();
             }
         }
 
