@@ -40,7 +40,9 @@ public class MainCamera : MonoSingleton<MainCamera>
 
     public void OnScroll(float yOffset)
     {
-        if ((transform.position.z < -60 && yOffset < 0) || (transform.position.z > 10 && yOffset > 0)) return;
+        // Translate moves back by yOffset, so a positive offset lowers z. A swipe is refused only where
+        // it would take the camera further out of -60..10.
+        if ((transform.position.z < -60 && yOffset > 0) || (transform.position.z > 10 && yOffset < 0)) return;
 
         // Manual scrolling cancels any fixed-view move in progress.
         if (cameraCoroutine != null)

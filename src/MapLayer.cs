@@ -160,6 +160,8 @@ public class MapLayer : BaseLayer
                     // Unlock state changes at once; the coroutine below only delays the visuals.
                     AppData.Instance.unlockEnvs.Add(lockEnv);
                     AppData.Instance.lockMaps.Remove(lockEnv);
+                    // A map just unlocked is viewed, so it becomes the destination, as in OnMapSelect.
+                    AppData.Instance.env = lockEnv;
                     AppData.Instance.heartCount -= lockMapInfo.unlockCoin;
                     StartCoroutine(UnLockMap());
                     Debug.Log("isCompleteTask...");

@@ -36,6 +36,8 @@ public class PassDlg : BaseDlg
 
         yield return null;
         OnHide();
+        // The run's task tip is closed on the way back to the ark, as PauseDlg and SettlementDlg do.
+        ((TaskTipDlg)MonoSingleton<UIMgr>.Instance.GetDlg(Enums.DlgId.DlgTaskTip)).OnHide();
         MonoSingleton<UIMgr>.Instance.ShowLayer(Enums.LayerId.LayerMain);
         MonoSingleton<MainCamera>.Instance.ChangeCamera(Constants.CameraType.CameraBoat);
     }

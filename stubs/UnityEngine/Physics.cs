@@ -32,6 +32,9 @@ namespace UnityEngine
 
         internal virtual (Vector3 min, Vector3 max) Bounds() => (transform.position, transform.position);
 
+        /// <summary>The world corners of the collider as its transforms turn and scale it.</summary>
+        internal virtual Vector3[] Corners() => new[] { transform.position };
+
         internal virtual bool Raycast(Ray ray, out float distance)
         {
             distance = 0;
@@ -44,19 +47,15 @@ namespace UnityEngine
         public Vector3 center;
         public Vector3 size = Vector3.one;
 
-        IEnumerable<Vector3> Corners()
-        {
-            for (int i = 0; i < 8; i++)
-            {
-                Vector3 c = new Vector3((i & 1) == 0 ? -0.5f : 0.5f, (i & 2) == 0 ? -0.5f : 0.5f, (i & 4) == 0 ? -0.5f : 0.5f);
-                yield return transform.TransformPoint(center + Vector3.Scale(c, size));
-            }
-        }
+        /// <summary>Corner i has bit 0 for +x, bit 1 for +y and bit 2 for +z.</summary>
+        internal override Vector3[] Corners() => Enumerable.Range(0, 8)
+            .Select(i => transform.TransformPoint(center + Vector3.Scale(new Vector3((i & 1) - 0.5f, (i >> 1 & 1) - 0.5f, (i >> 2 & 1) - 0.5f), size)))
+            .ToArray();
 
         /// <summary>The world box: the bounds of the collider's corners under its transform.</summary>
         internal override (Vector3 min, Vector3 max) Bounds()
         {
-            List<Vector3> c = Corners().ToList();
+            Vector3[] c = Corners();
             return (c.Aggregate(Vector3.Min), c.Aggregate(Vector3.Max));
         }
 
@@ -164,7 +163,7 @@ namespace UnityEngine
                 rb.Step();
             }
             List<Collider> live = Live();
-            var boxes = live.Select(c => c.Bounds()).ToList();
+            var boxes = live.Select(c => c.Corners()).ToList();
             var bodies = live.Select(c => c.attachedRigidbody).ToList();
             var touching = new HashSet<(Collider, Collider)>();
             var entered = new List<(Collider, Collider)>();
@@ -174,8 +173,7 @@ namespace UnityEngine
                 {
                     if (!live[i].isTrigger && !live[j].isTrigger) continue;
                     if (bodies[i] == null && bodies[j] == null || bodies[i] == bodies[j]) continue;
-                    var (a, b) = (boxes[i], boxes[j]);
-                    if (a.min.x > b.max.x || b.min.x > a.max.x || a.min.y > b.max.y || b.min.y > a.max.y || a.min.z > b.max.z || b.min.z > a.max.z) continue;
+                    if (!Overlap(boxes[i], boxes[j])) continue;
                     var pair = (live[i], live[j]);
                     touching.Add(pair);
                     if (!_touching.Contains(pair)) entered.Add(pair);
@@ -188,6 +186,27 @@ namespace UnityEngine
                 if (!a.destroyed && !b.destroyed) Host.SendMessage(b.gameObject, "OnTriggerEnter", a);
             }
         }
+
+        /// <summary>
+        /// Separating-axis test of two boxes as they are turned (a lone point has no edges): they overlap
+        /// unless their corners fall apart along a world axis (the quick test), a face normal of either
+        /// or a cross of their edges.
+        /// </summary>
+        static bool Overlap(Vector3[] a, Vector3[] b)
+        {
+            Vector3[] ea = Edges(a), eb = Edges(b);
+            IEnumerable<Vector3> axes = new[] { Vector3.right, Vector3.up, Vector3.forward }.Concat(Normals(ea)).Concat(Normals(eb)).Concat(ea.SelectMany(e => eb.Select(f => Vector3.Cross(e, f))));
+            foreach (Vector3 axis in axes.Where(n => n.magnitude > 1e-6f))
+            {
+                float Dot(Vector3 p) => p.x * axis.x + p.y * axis.y + p.z * axis.z;
+                if (a.Max(Dot) < b.Min(Dot) || b.Max(Dot) < a.Min(Dot)) return false;
+            }
+            return true;
+        }
+
+        static Vector3[] Edges(Vector3[] c) => c.Length < 8 ? new Vector3[0] : new[] { c[1] - c[0], c[2] - c[0], c[4] - c[0] };
+
+        static IEnumerable<Vector3> Normals(Vector3[] e) => e.Select((v, i) => Vector3.Cross(v, e[(i + 1) % 3]));
     }
 
     /// <summary>A pinhole camera on a 1080x1920 screen.</summary>

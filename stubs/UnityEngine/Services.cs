@@ -207,9 +207,10 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The Java ad bridge com.cloud.sdk.controls.SDKControl. showAd of a "Video" answers as the Java
-    /// side does, on the next frame, through ToUnity on the object named SDKManager; videoAnswer is
-    /// "VideoClose" (watched) unless a test sets another. No ad is fetched.
+    /// The Java ad bridge com.cloud.sdk.controls.SDKControl. showAd of a "Video" or an "Interstitial"
+    /// answers as the Java side does when the ad closes, on the next frame, through ToUnity on the
+    /// object named SDKManager; videoAnswer is "VideoClose" (watched) unless a test sets another.
+    /// Banners get no answer. No ad is fetched.
     /// </summary>
     public class AndroidJavaClass : IDisposable
     {
@@ -231,7 +232,7 @@ namespace UnityEngine
         public void CallStatic(string method, params object[] args)
         {
             Debug.Log($"{_name}.{method}({string.Join(", ", args)})");
-            if (method == "showAd" && (string)args[0] == "Video")
+            if (method == "showAd" && ((string)args[0] == "Video" || (string)args[0] == "Interstitial"))
             {
                 string answer = videoAnswer;
                 Host.Post(() => Host.Find("SDKManager")?.SendMessage("ToUnity", answer));
