@@ -6,15 +6,16 @@ using Xunit;
 
 public class DoorTests
 {
-
-    /// <summary>Seconds since 1970 on the local clock, as the game stamps its times.</summary>
-
     static int Visitors(string look)
     {
         Match m = Regex.Match(look, @"heartPeopleCount: X(\d+)");
         Assert.True(m.Success, "no visitor count in: " + look);
         return int.Parse(m.Groups[1].Value);
     }
+
+    static float[][] Positions(string look, string name) =>
+        Regex.Matches(look, "^" + name + @" active=True pos=\(([^)]*)\)", RegexOptions.Multiline)
+            .Select(m => m.Groups[1].Value.Split(", ").Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray()).ToArray();
 
     [Fact]
     public void OpeningTheDoorCountsVisitorsCreditsTheirTicketsAndRestartsTheCountdown()
@@ -31,7 +32,11 @@ public class DoorTests
         Assert.Contains("OpenDoorBtn active=True", main);
         Assert.Contains("visitBackTime active=False", main);
 
-        string ticket = run.Ask("click MainLayer OpenDoorBtn;wait 4.5;look");
+        // The door coins spin 2° a frame while they fly.
+        string ticket = run.Ask("click MainLayer OpenDoorBtn;wait 0.3;look openDoorCoins0;wait 0.25;look openDoorCoins0;wait 3.95;look");
+        float[] spin = Regex.Matches(ticket, @"^openDoorCoins0 active=True .*euler=\([^,]*, ([\d.]+),", RegexOptions.Multiline)
+            .Select(m => float.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+        Assert.Equal(30, ((spin[1] - spin[0]) % 360 + 360) % 360, 2);
         Assert.DoesNotContain("layer LayerMain", ticket);
         Assert.Contains("dlg DlgTicket", ticket);
         Assert.Contains("heartTicket: +12", ticket);
@@ -53,10 +58,13 @@ public class DoorTests
             .Select(m => m.Groups[1].Value).ToArray();
         Assert.Equal(n, aboard.Length);
         Assert.All(aboard, v => Assert.Matches("children=.*" + v + "\\b", cruise.Split('\n').First(l => l.StartsWith("Ark "))));
-        string later = run.Ask("wait 1;look " + aboard[0]);
-        Assert.NotEqual(PlayerRun.Position(cruise, aboard[0]), PlayerRun.Position(later, aboard[0]));
+        // Over the next three seconds they walk to the deck points.
+        string walk = run.Ask("look DeckPoint*;" + string.Join(";", Enumerable.Repeat("wait 0.1;look Visiter*", 30)));
+        float[][] decks = Positions(walk, @"DeckPoint\d");
+        Assert.Equal(6, decks.Length);
+        Assert.Contains(Positions(walk, @"Visiter\d+"), v => decks.Any(d => MathF.Sqrt(v.Zip(d, (a, b) => (a - b) * (a - b)).Sum()) < 0.5f));
 
-        string back = run.Ask("wait 9;look;look MainCamera");
+        string back = run.Ask("wait 7;look;look MainCamera");
         Assert.Contains("layer LayerMain", back);
         Assert.DoesNotContain("dlg DlgOpenDoor", back);
         Assert.Contains("heartCount: " + (500 + 12 * n), back);

@@ -44,7 +44,7 @@ public class HeroTests
     public void UnlockPaysThePriceOrRefusesWhenShortOfHearts()
     {
         var run = PlayerRun.Veteran().Open(seed: 3);
-        run.Ask("wait 3;click SignLayer SignBtn;wait 1;click MainLayer BackDownPanelBtn;click MainLayer RoleBtn;wait 1");
+        run.Ask(PlayerRun.ToMainLayer + ";click MainLayer RoleBtn;wait 1");
         string dialog = run.Ask("click HeroItem#4;look");
         Assert.Contains("dlg DlgUnlockHero\n  heroName: 企鹅\n  unlockHeroText: 600", dialog);
 

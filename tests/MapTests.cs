@@ -5,7 +5,7 @@ using Xunit;
 
 public class MapTests
 {
-    const string ToMap = "wait 3;click SignLayer SignBtn;wait 1;click MainLayer BackDownPanelBtn;click MainLayer MapBtn;wait 1";
+    const string ToMap = PlayerRun.ToMainLayer + ";click MainLayer MapBtn;wait 1";
 
     static string[] Labels(string look) =>
         Regex.Matches(look, @"MapItem\d/startBtn: (\S+)").Select(m => m.Groups[1].Value).ToArray();
@@ -16,15 +16,19 @@ public class MapTests
 
     static int[] Ints(JsonNode array) => array.AsArray().Select(n => (int)n).ToArray();
 
+    /// <summary>The names among the objects a look printed that are shown.</summary>
+    static string[] Shown(string look) => Regex.Matches(look, @"^(\S+) active=True ", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
+
     [Fact]
-    public void UnlockingTheDesertPaysItsCostAndChoosingItChangesTheEnvironment()
+    public void UnlockingTheDesertPaysItsCostMakesItTheDestinationAndTheArkAndTheRunGoThere()
     {
-        var run = PlayerRun.Veteran(s => s["heartCount"] = 1000).Open(seed: 1);
-        string snow = run.Ask(ToMap + ";look");
+        var run = PlayerRun.Veteran(s => s["heartCount"] = 900).Open(seed: 1);
+        string snow = run.Ask(ToMap + ";look;look Sky*;look Ark1Env*;look Farm1Lv0Env*;look EnvSnow;look EnvDesert");
         Assert.Contains("layer LayerMap", snow);
         Assert.Equal(new[] { "已选择", "未解锁", "未解锁" }, Labels(snow));
         Assert.Contains("mapTip: 当前目的地：雪原", snow);
-        Assert.Contains("heartCount: 1000", snow);
+        Assert.Contains("heartCount: 900", snow);
+        Assert.Equal(new[] { "SkyEnvSnow", "Ark1Env0", "Farm1Lv0Env0", "EnvSnow" }, Shown(snow));
 
         string desert = run.Ask("call MapLayer OnBottomBtnMapSelectLisitener;look");
         Assert.Contains("mapTip: 当前目的地：沙漠(未解锁)", desert);
@@ -32,30 +36,31 @@ public class MapTests
         Assert.Equal(new[] { "已解锁", "未解锁", "未解锁" }, Labels(desert));
 
         string paid = run.Ask("click MapLayer ExploreBtn;look;look lockImg");
-        Assert.Contains("heartCount: 1000", paid);
+        Assert.Contains("heartCount: 900", paid);
         Assert.Contains("playing=Lock", paid);
-        string unlocked = run.Ask("wait 2.7;look");
+        string unlocked = run.Ask("wait 3;look");
         Assert.Contains("mapTip: 当前目的地：沙漠", unlocked);
         Assert.DoesNotContain("(未解锁)", unlocked);
-        Assert.Contains("heartCount: 200", unlocked);
-        Assert.Equal("已解锁", Labels(unlocked)[0]);
-        Assert.Equal("未解锁", Labels(unlocked)[2]);
+        Assert.Contains("heartCount: 100", unlocked);
+        Assert.Equal(new[] { "已解锁", "已选择", "未解锁" }, Labels(unlocked));
 
-        // The unlocked desert becomes the destination once viewed; leaving shows it everywhere.
-        string main = run.Ask("call MapLayer OnBottomBtnMapSelectLisitener;call MapLayer OnTopBtnMapSelectLisitener;click MapLayer StartBtn;wait 1;look;look Sky*;look Ark1Env*;look Farm1Lv0Env*;look EnvDesert");
+        // The map just unlocked is the destination: the ark, its farms and the run go there.
+        string main = run.Ask("click MapLayer StartBtn;wait 1;look;look Sky*;look Ark1Env*;look Farm1Lv0Env*;look EnvSnow;look EnvDesert");
         Assert.Contains("layer LayerMain", main);
-        Assert.Contains("SkyEnvDesert active=True", main);
-        Assert.Contains("SkyEnvSnow active=False", main);
-        Assert.Contains("Ark1Env1 active=True", main);
-        Assert.Contains("Ark1Env0 active=False", main);
-        Assert.Contains("Farm1Lv0Env1 active=True", main);
-        Assert.Contains("EnvDesert active=True", main);
+        Assert.Equal(new[] { "SkyEnvDesert", "Ark1Env1", "Farm1Lv0Env1", "EnvDesert" }, Shown(main));
+        Assert.Contains("material=Ark1Mat1 texture=Ark1Tex1", main);
+        Assert.Contains("material=Farm1Lv0Mat1 texture=Farm1Lv0Tex1", main);
+        string game = run.Ask("click MainLayer StartGameBtn;wait 1;look plane;look wharfObjs*;look Stage*(Clone)*");
+        Assert.Contains("material=envObjs1", game);
+        Assert.Equal(new[] { "plane", "wharfObjs1" }, Shown(game).Where(n => !n.StartsWith("Stage")));
+        Assert.Contains(Shown(game), n => n.StartsWith("Stage"));
+        Assert.All(Shown(game).Where(n => n.StartsWith("Stage")), n => Assert.StartsWith("StageEnvDesert", n));
         run.Close();
         var save = run.Save;
         Assert.Equal(1, (int)save["env"]);
         Assert.Equal(new[] { 0, 1 }, Ints(save["unlockEnvs"]));
         Assert.Equal(new[] { 2 }, Ints(save["lockMaps"]));
-        Assert.Equal(200, (int)save["heartCount"]);
+        Assert.Equal(100, (int)save["heartCount"]);
     }
 
     [Fact]

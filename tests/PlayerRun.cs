@@ -14,7 +14,9 @@ using Xunit;
 /// </summary>
 public sealed class PlayerRun
 {
-    public const string ToMainLayer = "wait 3;click SignLayer SignBtn;wait 1;click MainLayer BackDownPanelBtn";
+    /// <summary>From the sign screen to the main layer, whose first show opens farm 1's panel.</summary>
+    public const string ToFarmPanel = "wait 3;click SignLayer SignBtn;wait 1";
+    public const string ToMainLayer = ToFarmPanel + ";click MainLayer BackDownPanelBtn";
     public const string ToRun = ToMainLayer + ";click MainLayer StartGameBtn;wait 1";
     public readonly string Data;
     readonly StringBuilder _output = new StringBuilder();
@@ -117,11 +119,30 @@ public sealed class PlayerRun
     {
         string look = Ask("look Hero;look Stage*");
         float[] hero = Position(look, "Hero");
-        Match next = Regex.Matches(look, @"^(Stage\S*\(Clone\)(\d+)) active=True", RegexOptions.Multiline)
-            .OrderBy(m => int.Parse(m.Groups[2].Value)).Last();
-        float[] stage = Position(look, next.Groups[1].Value);
+        float[] stage = Position(look, NextStage(look));
         float gap = MathF.Sqrt(MathF.Pow(stage[0] - hero[0], 2) + MathF.Pow(stage[2] - hero[2], 2));
         int frames = (int)MathF.Round((gap + offset - 0.46f) / 0.1f);
         return Ask(FormattableString.Invariant($"press;wait {frames / 60f};release;wait {settle}"));
+    }
+
+    /// <summary>The newest shown stage in a `look Stage*`, the one the next plank aims at.</summary>
+    public static string NextStage(string look) => Regex.Matches(look, @"^(Stage\S*\(Clone\)(\d+)) active=True", RegexOptions.Multiline)
+        .OrderBy(m => int.Parse(m.Groups[2].Value)).Last().Groups[1].Value;
+
+    /// <summary>
+    /// Closes what a landing showed over the run (a rescued pet, the first chest's hero) and waits
+    /// until the screen takes a touch again.
+    /// </summary>
+    public void Uncover()
+    {
+        for (int i = 0; i < 40; i++)
+        {
+            string look = Ask("look;look bgTouch");
+            if (look.Contains("dlg DlgShowPet")) Ask("click ShowPetDlg;wait 0.6");
+            else if (look.Contains("HeroTip: ")) Ask("click GameLayer BackSettlementBtn");
+            else if (look.Contains("bgTouch active=True")) Ask("wait 0.5");
+            else return;
+        }
+        Assert.Fail("the run stays covered: " + Ask("look"));
     }
 }

@@ -50,7 +50,7 @@ public class RankTests
     public void ARunThatBeatsTheBestUploadsItAgain()
     {
         var run = PlayerRun.Veteran().Open(seed: 3);
-        run.Ask("wait 3;click SignLayer SignBtn;wait 1;click MainLayer BackDownPanelBtn;click MainLayer StartGameBtn;wait 1");
+        run.Ask(PlayerRun.ToRun);
         string landing = run.Lay();
         run.Close();
         Assert.Contains("best", landing);

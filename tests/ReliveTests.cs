@@ -7,7 +7,6 @@ using Xunit;
 
 public class ReliveTests
 {
-
     [Fact]
     public void HeartsBuyAReliveOnTheStageThenOnlyAWatchedVideoUntilTheDearerThirdRelive()
     {
@@ -16,14 +15,15 @@ public class ReliveTests
         run.Lay();
         run.Lay();
         Assert.Contains("petSlider(Clone) active=True", run.Ask("look petSlider*"));
-        string target = NextStage(run);
+        run.Uncover();
+        string target = PlayerRun.NextStage(run.Ask("look Stage*"));
         run.Lay(-1.5f, settle: 3);
         string relive = run.Ask("look;look petSlider*");
         Assert.Contains("dlg DlgRelive", relive);
         Assert.Contains("bestScore: 最佳 8", relive);
         Assert.Contains("curScore: 8", relive);
         Assert.Contains("reliveLable: 300", relive);
-        Assert.Contains("rateTip: 仅剩<color=red>67%</color>", relive);
+        Assert.Contains("rateTip: 仅剩<color=red>97%</color>", relive);
         Assert.DoesNotContain("petSlider(Clone)", relive);
 
         run.Ask("click ReliveDlg CoinReliveBtn;wait 1");
@@ -31,6 +31,15 @@ public class ReliveTests
         Assert.DoesNotContain("dlg DlgRelive", back);
         Assert.Contains("heartCount: 700", back);
         Assert.Equal(PlayerRun.Position(back, target), PlayerRun.Position(back, "Hero"));
+
+        // The hero faces the path again: a good plank takes it onto the next stage.
+        string next = PlayerRun.NextStage(run.Ask("look Stage*"));
+        Assert.Contains("best", run.Lay());
+        string landed = run.Ask("look Hero;look Stage*");
+        float[] hero = PlayerRun.Position(landed, "Hero"), stage = PlayerRun.Position(landed, next);
+        Assert.InRange(hero[0] - stage[0], -0.1f, 0.1f);
+        Assert.InRange(hero[2] - stage[2], -0.1f, 0.1f);
+        run.Uncover();
 
         run.Lay(2, settle: 3);
         Assert.Contains("reliveLable: 500", run.Ask("look"));
@@ -84,6 +93,7 @@ public class ReliveTests
         for (int i = 0; i < 4; i++)
         {
             run.Lay();
+            run.Uncover();
         }
         run.Lay(2, settle: 3);
         run.Ask("click ReliveDlg SkipBtn;wait 0.5");
@@ -138,6 +148,7 @@ public class ReliveTests
         run.Ask(PlayerRun.ToRun);
         run.Lay();
         run.Lay();
+        run.Uncover();
         Assert.Contains("showAd(Interstitial, 5)", run.Ask("click GameLayer PauseBtn;wait 0.5"));
         Assert.Contains("dlg DlgPause", run.Ask("look"));
         run.Ask("click PauseDlg ContinueBtn;wait 0.5");
@@ -176,11 +187,5 @@ public class ReliveTests
         Assert.Contains(1, guides);
     }
 
-    /// <summary>The newest shown stage, the one the next plank aims at.</summary>
-    static string NextStage(PlayerRun run) => Regex.Matches(run.Ask("look Stage*"), @"^(Stage\S*\(Clone\)(\d+)) active=True", RegexOptions.Multiline)
-        .OrderBy(m => int.Parse(m.Groups[2].Value)).Last().Groups[1].Value;
-
     static float Fill(string look) => float.Parse(Regex.Match(look, @"^redBg active=True .*fill=([\d.]+)", RegexOptions.Multiline).Groups[1].Value, CultureInfo.InvariantCulture);
-
-    /// <summary>Seconds since 1970 in local time, as Utils.GetDateTime gives them.</summary>
 }

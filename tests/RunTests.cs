@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -5,17 +6,18 @@ using Xunit;
 
 public class RunTests
 {
-
     [Fact]
     public void PlanksScoreByTheLandingAndTheFirstPetIsRescued()
     {
         var run = PlayerRun.Veteran().Open(seed: 3);
-        run.Ask("wait 3;click SignLayer SignBtn;wait 1;click MainLayer BackDownPanelBtn;click MainLayer StartGameBtn;wait 1");
+        run.Ask(PlayerRun.ToRun);
         Assert.Contains("layer LayerGame", run.Ask("look"));
         Assert.Contains("best", run.Lay());
         string good = run.Lay(0.15f);
         Assert.Contains("good", good);
         Assert.Contains("dlg DlgShowPet", run.Ask("look"));
+        Assert.Contains("press: the screen is covered", run.Ask("press"));
+        run.Uncover();
         run.Lay(0.3f);
         string look = run.Ask("look");
         Assert.Contains("curScore: 分数：", look);
@@ -41,12 +43,14 @@ public class RunTests
         Assert.Contains("heartCount: 501", run.Ask("look"));
         string stages = run.Ask("look Stage*");
         Assert.DoesNotMatch(new Regex(@"^Stage\w+\(Clone\)1 .*heartObj", RegexOptions.Multiline), stages);
-        string landed = Regex.Match(stages, @"^(Stage\w+\(Clone\)1) ", RegexOptions.Multiline).Groups[1].Value;
-        string next = Regex.Match(stages, @"^(Stage\w+\(Clone\)2) active=True .*euler=\(-?0\.00, 270\.00", RegexOptions.Multiline).Groups[1].Value;
+        // The path is turned 45° about y: the landed stage faces 45°, the next one 90° to its left.
+        string landed = Regex.Match(stages, @"^(Stage\w+\(Clone\)1) active=True .*euler=\(-?0\.00, 45\.00", RegexOptions.Multiline).Groups[1].Value;
+        string next = Regex.Match(stages, @"^(Stage\w+\(Clone\)2) active=True .*euler=\(-?0\.00, 315\.00", RegexOptions.Multiline).Groups[1].Value;
+        Assert.NotEmpty(landed);
         Assert.NotEmpty(next);
         float[] a = PlayerRun.Position(stages, landed), b = PlayerRun.Position(stages, next);
-        Assert.Equal(a[2], b[2], 2);
-        Assert.InRange(a[0] - b[0], 4f, 5f);
+        Assert.InRange(a[0] - b[0] - (b[2] - a[2]), -0.03f, 0.03f);
+        Assert.InRange(MathF.Sqrt(MathF.Pow(a[0] - b[0], 2) + MathF.Pow(b[2] - a[2], 2)), 4f, 5f);
         run.Close();
         Assert.Equal(501, (int)run.Save["heartCount"]);
         Assert.Equal(1, (int)run.Save["plateCount"]);
@@ -91,19 +95,24 @@ public class RunTests
     {
         var run = PlayerRun.Veteran().Open(seed: 3);
         run.Ask(PlayerRun.ToRun);
-        for (int i = 0; i < 6; i++)
+        // The snow's target is 50 planks; the bar is updated before plateCount rises, so the 51st
+        // landing shows 100 %.
+        for (int i = 0; i < 50; i++)
         {
             run.Lay();
+            run.Uncover();
         }
         Assert.DoesNotContain("dlg DlgPass", run.Ask("look"));
         run.Lay();
         string pass = run.Ask("look");
         Assert.Contains("levelRate: 100%", pass);
         Assert.Contains("envText: 恭喜解锁新场景沙漠", pass);
+        Assert.Contains("press: the screen is covered", run.Ask("press"));
         run.Ask("click PassDlg;wait 1");
         string ark = run.Ask("look");
         Assert.Contains("layer LayerMain", ark);
         Assert.DoesNotContain("dlg DlgPass", ark);
+        Assert.DoesNotContain("dlg DlgTaskTip", ark);
         run.Close();
         var save = run.Save;
         Assert.Equal(1, (int)save["env"]);
@@ -126,6 +135,23 @@ public class RunTests
         var save = run.Save;
         Assert.Equal(4, (int)save["auxiliaryCount"]);
         Assert.Contains(3, save["completeGuids"].AsArray().Select(g => (int)g));
+
+        // Past the guide the helpers come only with a watched interstitial.
+        run.Edit(s =>
+        {
+            s["completeGuids"] = new JsonArray(Enumerable.Range(1, 13).Select(i => (JsonNode)i).ToArray());
+            s["auxiliaryCount"] = 0;
+            s["isAuxUse"] = false;
+        }).Open(seed: 3);
+        run.Ask(PlayerRun.ToRun);
+        run.Lay();
+        Assert.Contains("showAd(Interstitial, 0)", run.Ask("wait 2;ad VideoFail;click GameLayer AuxCountBtn;wait 1"));
+        Assert.Equal(0, HelperIcons(run));
+        run.Ask("ad VideoClose;click GameLayer AuxCountBtn;wait 1");
+        Assert.Equal(5, HelperIcons(run));
+        run.Close();
+        Assert.Equal(5, (int)run.Save["auxiliaryCount"]);
+        Assert.True((bool)run.Save["isAuxUse"]);
     }
 
     static int HelperIcons(PlayerRun run) => Regex.Matches(run.Ask("look AuxRoot"), @"auxObj\(Clone\)").Count;

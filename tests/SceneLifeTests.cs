@@ -8,7 +8,6 @@ using Xunit;
 
 public class SceneLifeTests
 {
-
     /// <summary>Name, shown state, position and angles of each object a look printed.</summary>
     static List<(string name, bool active, float[] pos, float[] euler)> Objects(string look) =>
         Regex.Matches(look, @"^(\S+) active=(\w+) pos=\(([^)]*)\) euler=\(([^)]*)\)", RegexOptions.Multiline)
@@ -17,8 +16,6 @@ public class SceneLifeTests
 
     static float[] Floats(string list) => list.Split(", ").Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
 
-    static float Distance(float[] a, float[] b) => MathF.Sqrt(a.Zip(b, (x, y) => (x - y) * (x - y)).Sum());
-
     /// <summary>The names among those printed that are shown.</summary>
     static string[] Shown(string look) => Objects(look).Where(o => o.active).Select(o => o.name).ToArray();
 
@@ -26,70 +23,26 @@ public class SceneLifeTests
     static float Turned(float before, float after) => ((after - before) % 360 + 360) % 360;
 
     [Fact]
-    public void ChangingTheDestinationOnTheMapSwitchesTheSkyArkFarmEnvSceneAndRunLooks()
+    public void FarmPetsWalkOnTheirFarmsGroundAndTurnBackAtTheRailings()
     {
-        var run = PlayerRun.Veteran(s =>
-        {
-            s["unlockEnvs"] = new JsonArray(0, 1);
-            s["lockMaps"] = new JsonArray(2);
-        }).Open(seed: 3);
-        string snow = run.Ask(PlayerRun.ToMainLayer + ";look Sky*;look Ark1Env*;look Farm1Lv0Env*;look EnvSnow;look EnvDesert");
-        Assert.Equal(new[] { "SkyEnvSnow", "Ark1Env0", "Farm1Lv0Env0", "EnvSnow" }, Shown(snow));
-
-        run.Ask("click MainLayer MapBtn;wait 1;call MapLayer OnBottomBtnMapSelectLisitener;wait 1;click MapLayer StartBtn;wait 2");
-        string desert = run.Ask("look Sky*;look Ark1Env*;look Farm1Lv0Env*;look EnvSnow;look EnvDesert");
-        Assert.Equal(new[] { "SkyEnvDesert", "Ark1Env1", "Farm1Lv0Env1", "EnvDesert" }, Shown(desert));
-        Assert.Contains("material=Ark1Mat1 texture=Ark1Tex1", desert);
-        Assert.Contains("material=Farm1Lv0Mat1 texture=Farm1Lv0Tex1", desert);
-
-        string game = run.Ask("click MainLayer StartGameBtn;wait 1;look plane;look wharfObjs*");
-        Assert.Contains("material=envObjs1", game);
-        Assert.Equal(new[] { "plane", "wharfObjs1" }, Shown(game));
-        run.Close();
-        Assert.Equal(1, (int)run.Save["env"]);
-    }
-
-    [Fact]
-    public void FarmPetsWanderAndTurnBackAtTheRailing()
-    {
-        var run = PlayerRun.Veteran(s => s["petDatas"] = JsonNode.Parse(
-            "[{\"index\":1,\"id\":1,\"lv\":1,\"exp\":0,\"timeGrow\":0},{\"index\":2,\"id\":2,\"lv\":3,\"exp\":0,\"timeGrow\":0}]")).Open(seed: 3);
+        var run = PlayerRun.Veteran(s => s["petDatas"] = JsonNode.Parse("[" + string.Join(",", new[] { (1, 1), (2, 3), (4, 5), (7, 1) }
+            .Select((p, i) => $"{{\"index\":{i + 1},\"id\":{p.Item1},\"lv\":{p.Item2},\"exp\":0,\"timeGrow\":0}}")) + "]")).Open(seed: 3);
         run.Ask("wait 3");
-        var samples = Objects(run.Ask(string.Join(";", Enumerable.Repeat("wait 0.5;look Bear(Clone);look Bull(Clone)", 24))));
+        var samples = Objects(run.Ask(string.Join(";", Enumerable.Repeat("wait 0.5;look *(Clone)", 80))));
         run.Close();
+        // Farm n's ground is 10 by 10 about x = 12 (n - 2), z = 6, its railings at its edges.
+        foreach (var (name, farm) in new[] { ("Bear(Clone)", 1), ("Bull(Clone)", 1), ("Camel(Clone)", 2), ("Zebra(Clone)", 3) })
+        {
+            var pet = samples.Where(o => o.name == name).ToList();
+            Assert.Equal(80, pet.Count);
+            Assert.All(pet, o => Assert.InRange(o.pos[1], pet[0].pos[1] - 0.5f, pet[0].pos[1] + 0.5f));
+            Assert.All(pet, o => Assert.InRange(o.pos[0], 12 * (farm - 2) - 5f, 12 * (farm - 2) + 5f));
+            Assert.All(pet, o => Assert.InRange(o.pos[2], 1f, 11f));
+        }
+        // Walking at one unit a second, pets reach a railing within 40 s and turn back from it.
         var bear = samples.Where(o => o.name == "Bear(Clone)").ToList();
-        var bull = samples.Where(o => o.name == "Bull(Clone)").ToList();
-        Assert.Equal(24, bear.Count);
-        Assert.True(bull.Select(o => o.pos[2]).Distinct().Count() > 2, "the bull does not walk");
-
-        // Farm 1's railing is at z = 11: the bear walks up to it, turns and walks back.
-        int far = bear.FindIndex(o => o.pos[2] == bear.Max(b => b.pos[2]));
-        Assert.InRange(bear[far].pos[2], 9.5f, 10.9f);
-        Assert.Equal(new[] { 0f, 0f, 0f }, bear[0].euler.Select(MathF.Abs));
-        Assert.NotEqual(bear[0].euler, bear.Last().euler);
-        Assert.True(bear.Last().pos[2] < bear[far].pos[2] - 1, "the bear did not walk back from the railing");
-    }
-
-    [Fact]
-    public void OpeningTheDoorsSpinsTheCoinsAndVisitorsWalkToTheDeckPoints()
-    {
-        var run = PlayerRun.Veteran().Open(seed: 3);
-        run.Ask(PlayerRun.ToMainLayer + ";click MainLayer OpenDoorBtn;wait 0.3");
-        var coins = Objects(run.Ask("look openDoorCoins0;wait 0.25;look openDoorCoins0"));
-        Assert.True(coins.All(c => c.active));
-        Assert.Equal(30, Turned(coins[0].euler[1], coins[1].euler[1]), 2);
-
-        string docked = run.Ask("wait 4.5;look Visiter*");
-        float[][] decks = Objects(run.Ask("click OpenDoorDlg OpenDoorBtn;look DeckPoint*")).Select(o => o.pos).ToArray();
-        var before = Objects(docked).Where(o => o.active && o.name.StartsWith("Visiter") && !o.name.StartsWith("VisiterPoint")).ToList();
-        Assert.NotEmpty(before);
-        string cruise = run.Ask(string.Join(";", Enumerable.Repeat("wait 0.1;look Visiter*", 60)));
-        var visitors = Objects(cruise).Where(o => o.active && before.Any(b => b.name == o.name)).ToList();
-        Assert.Contains("playing=youke_walk", cruise);
-        Assert.Contains(visitors, v => decks.Any(d => Distance(v.pos, d) < 0.5f));
-        string[] onArk = Regex.Match(run.Ask("look Ark"), @"^Ark .*children=(\S+)", RegexOptions.Multiline).Groups[1].Value.Split(',');
-        run.Close();
-        Assert.All(before, b => Assert.Contains(b.name, onArk));
+        Assert.True(bear.Select(o => o.euler[1]).Distinct().Count() > 1, "the bear never turns");
+        Assert.Contains(bear, o => o.pos[0] < -16 || o.pos[0] > -8 || o.pos[2] > 10 || o.pos[2] < 2);
     }
 
     [Fact]
@@ -118,7 +71,7 @@ public class SceneLifeTests
     public void AHeroFallingIntoTheWaterSplashesAndTheSettlementShowsItsAdItem()
     {
         var run = PlayerRun.Veteran().Open(seed: 3);
-        run.Ask(PlayerRun.ToMainLayer + ";click MainLayer StartGameBtn;wait 1");
+        run.Ask(PlayerRun.ToRun);
         run.Lay(-2f, 2);
         string fall = run.Ask("look effectRoot;look Hero1(Clone);look Spray(Clone)");
         Assert.Contains("SoundFalling", fall);

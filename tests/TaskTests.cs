@@ -46,13 +46,14 @@ public class TaskTests
     public void AReachedTaskInTheRunTipIsPaidOnceAndLeavesTheList()
     {
         var run = PlayerRun.Veteran().Open(seed: 3);
-        run.Ask(PlayerRun.ToMainLayer + ";click MainLayer StartGameBtn;wait 1");
+        run.Ask(PlayerRun.ToRun);
         Assert.Contains("dlg DlgTaskTip", run.Ask("look"));
         run.Ask("wait 4");
         Assert.Contains("AuxCountBtn active=True", run.Ask("look AuxCountBtn"));
         for (int i = 0; i < 3; i++)
         {
             run.Lay();
+            run.Uncover();
         }
         Assert.Contains("heartCount: 501", run.Ask("look"));
 
@@ -98,7 +99,7 @@ public class TaskTests
             s["curTime"] = PlayerRun.Now() - 7 * 3600;
             s["outTime"] = PlayerRun.Now() - 7 * 3600 + 60;
         }).Open(seed: 3);
-        run.Ask(PlayerRun.ToMainLayer + ";click MainLayer StartGameBtn;wait 1");
+        run.Ask(PlayerRun.ToRun);
         Assert.Equal(2, Regex.Matches(run.Ask("look"), @"taskItem\(Clone\)/taskTip").Count);
         run.Close();
         Assert.Equal(2, run.Save["taskInfos"].AsArray().Count);
@@ -106,6 +107,4 @@ public class TaskTests
 
     /// <summary>A task row of the task dialog: its text, then its heart reward.</summary>
     static Regex Row(string text, int reward) => new Regex($@"taskItem\(Clone\)/taskText: {Regex.Escape(text)}\r?\n\s*taskItem\(Clone\)/heartReward: \+{reward}\r?\n");
-
-    /// <summary>Seconds since 1970 in local time, as Utils.GetDateTime gives them.</summary>
 }

@@ -5,8 +5,6 @@ using Xunit;
 
 public class UpgradeTests
 {
-    const string ToMainLayer = "wait 3;click SignLayer SignBtn;wait 1";
-
     static JsonNode Pets(params (int id, int lv)[] pets) =>
         new JsonArray(pets.Select((p, i) => JsonNode.Parse($"{{\"index\":{i + 1},\"id\":{p.id},\"lv\":{p.lv},\"exp\":0,\"timeGrow\":0}}")).ToArray());
 
@@ -17,7 +15,7 @@ public class UpgradeTests
     {
         var run = PlayerRun.Veteran(s => s["petDatas"] = Pets((1, 1), (4, 5))).Open(seed: 2);
         // Farm pets: each owned pet idles in the farm of its kind, in the body of its level's period.
-        string farms = run.Ask(ToMainLayer + ";click MainLayer BackDownPanelBtn;wait 3;look Bear(Clone);look Camel(Clone)");
+        string farms = run.Ask(PlayerRun.ToMainLayer + ";wait 3;look Bear(Clone);look Camel(Clone)");
         Assert.InRange(PlayerRun.Position(farms, "Bear(Clone)")[0], -17f, -7f);
         Assert.Contains("children=Childhood,Growing(off),Mature(off)", Line(farms, "Bear(Clone)"));
         Assert.InRange(PlayerRun.Position(farms, "Camel(Clone)")[0], -5f, 5f);
@@ -42,12 +40,15 @@ public class UpgradeTests
         float[] camel = PlayerRun.Position(pet, "Camel(Clone)");
         Assert.Equal(new[] { camel[0], camel[1] + 10, camel[2] - 10 }, PlayerRun.Position(pet, "MainCamera"), new Near());
 
-        // A swipe scrolls the boat view and is not a tap, though the finger lifts over farm 1;
-        // the next touch is a tap again.
+        // A swipe scrolls the boat view and picks nothing. Past z = 10 a swipe further out is refused
+        // and a swipe back is taken, so farm 1 can be tapped again.
         run.Ask("click MainLayer BackDownPanelBtn;wait 3.1");
-        string drag = run.Ask("drag 1500;look;look MainCamera");
+        string drag = run.Ask("drag 1500;wait 2;look;look MainCamera");
         Assert.DoesNotContain("homePanel/", drag);
-        Assert.True(PlayerRun.Position(drag, "MainCamera")[2] >= 5f, drag);
+        float far = PlayerRun.Position(drag, "MainCamera")[2];
+        Assert.InRange(far, 10f, 11f);
+        Assert.Equal(far, PlayerRun.Position(run.Ask("drag 1500;wait 2;look MainCamera"), "MainCamera")[2]);
+        Assert.True(PlayerRun.Position(run.Ask("drag -1500;wait 2;look MainCamera"), "MainCamera")[2] < 10f);
         Assert.Contains("FarmUpgrade/nameText: 雪原牧场", run.Ask("tap Farm1;look"));
         run.Close();
     }
@@ -60,7 +61,7 @@ public class UpgradeTests
             s["arkLv"] = 0;
             s["heartCount"] = 1000;
         }).Open(seed: 1);
-        string raft = run.Ask(ToMainLayer + ";click MainLayer BackDownPanelBtn;wait 3;tap Ark;look");
+        string raft = run.Ask(PlayerRun.ToMainLayer + ";wait 3;tap Ark;look");
         Assert.Contains("arkName: 木筏", raft);
         Assert.Contains("arkUpHeart: 升级方舟  300", raft);
         Assert.Contains("arkTicket: +2", raft);
@@ -92,7 +93,7 @@ public class UpgradeTests
             s["heartCount"] = 1250;
             s["farmDatas"][2]["lv"] = 1;
         }).Open(seed: 1);
-        Assert.Contains("FarmUpgrade/nameText: 雪原牧场", run.Ask(ToMainLayer + ";look"));
+        Assert.Contains("FarmUpgrade/nameText: 雪原牧场", run.Ask(PlayerRun.ToFarmPanel + ";look"));
         string desert = run.Ask("click FarmUpgrade FarmRightBtn;look;look BuildFarmBtn;look Farm2");
         Assert.Contains("nameText: 沙漠牧场", desert);
         Assert.Contains("buildCoin: 建造  200", desert);
@@ -141,7 +142,7 @@ public class UpgradeTests
             s["heartCount"] = 600;
             s["petDatas"] = Pets((1, 2), (4, 1), (10, 6));
         }).Open(seed: 1);
-        string bear = run.Ask(ToMainLayer + ";call UpgradeCenter SetSelect PetTab;look");
+        string bear = run.Ask(PlayerRun.ToFarmPanel + ";call UpgradeCenter SetSelect PetTab;look");
         Assert.Contains("petName: 幼年期北极熊", bear);
         Assert.Contains("petUpHeart: 升级 200", bear);
         Assert.Contains("petSaveCount: 3/10已拯救", bear);
@@ -181,7 +182,7 @@ public class UpgradeTests
             s["petDatas"] = Pets(Enumerable.Range(1, 10).Select(id => (id, 1)).ToArray());
             s["selectPet"] = new JsonArray(Enumerable.Range(2, 9).Select(id => (JsonNode)id).ToArray());
         }).Open(seed: 1);
-        string bear = run.Ask(ToMainLayer + ";call UpgradeCenter SetSelect PetTab;click PetUpgrade FollowBtn;look");
+        string bear = run.Ask(PlayerRun.ToFarmPanel + ";call UpgradeCenter SetSelect PetTab;click PetUpgrade FollowBtn;look");
         Assert.Contains("petName: 幼年期北极熊", bear);
         Assert.Contains("tipText: 跟随已达上限", bear);
         Assert.Contains("follow: 立即跟随", bear);
@@ -205,7 +206,7 @@ public class UpgradeTests
     public void WithoutPetsThePetPanelShowsTheEmptyTipAndStartsARun()
     {
         var run = PlayerRun.Veteran().Open(seed: 1);
-        string empty = run.Ask(ToMainLayer + ";call UpgradeCenter SetSelect PetTab;look emptyTip;look upgradeContent;look StartBtn");
+        string empty = run.Ask(PlayerRun.ToFarmPanel + ";call UpgradeCenter SetSelect PetTab;look emptyTip;look upgradeContent;look StartBtn");
         Assert.Contains("emptyTip active=True", empty);
         Assert.Contains("upgradeContent active=False", empty);
         Assert.Contains("layer LayerGame", run.Ask("click PetUpgrade StartBtn;wait 1;look"));
