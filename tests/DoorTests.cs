@@ -13,10 +13,6 @@ public class DoorTests
         return int.Parse(m.Groups[1].Value);
     }
 
-    static float[][] Positions(string look, string name) =>
-        Regex.Matches(look, "^" + name + @" active=True pos=\(([^)]*)\)", RegexOptions.Multiline)
-            .Select(m => m.Groups[1].Value.Split(", ").Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray()).ToArray();
-
     [Fact]
     public void OpeningTheDoorCountsVisitorsCreditsTheirTicketsAndRestartsTheCountdown()
     {
@@ -60,9 +56,9 @@ public class DoorTests
         Assert.All(aboard, v => Assert.Matches("children=.*" + v + "\\b", cruise.Split('\n').First(l => l.StartsWith("Ark "))));
         // Over the next three seconds they walk to the deck points.
         string walk = run.Ask("look DeckPoint*;" + string.Join(";", Enumerable.Repeat("wait 0.1;look Visiter*", 30)));
-        float[][] decks = Positions(walk, @"DeckPoint\d");
+        float[][] decks = PlayerRun.Positions(walk, @"DeckPoint\d");
         Assert.Equal(6, decks.Length);
-        Assert.Contains(Positions(walk, @"Visiter\d+"), v => decks.Any(d => MathF.Sqrt(v.Zip(d, (a, b) => (a - b) * (a - b)).Sum()) < 0.5f));
+        Assert.Contains(PlayerRun.Positions(walk, @"Visiter\d+"), v => decks.Any(d => MathF.Sqrt(v.Zip(d, (a, b) => (a - b) * (a - b)).Sum()) < 0.5f));
 
         string back = run.Ask("wait 7;look;look MainCamera");
         Assert.Contains("layer LayerMain", back);

@@ -16,9 +16,6 @@ public class MapTests
 
     static int[] Ints(JsonNode array) => array.AsArray().Select(n => (int)n).ToArray();
 
-    /// <summary>The names among the objects a look printed that are shown.</summary>
-    static string[] Shown(string look) => Regex.Matches(look, @"^(\S+) active=True ", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
-
     [Fact]
     public void UnlockingTheDesertPaysItsCostMakesItTheDestinationAndTheArkAndTheRunGoThere()
     {
@@ -28,7 +25,7 @@ public class MapTests
         Assert.Equal(new[] { "已选择", "未解锁", "未解锁" }, Labels(snow));
         Assert.Contains("mapTip: 当前目的地：雪原", snow);
         Assert.Contains("heartCount: 900", snow);
-        Assert.Equal(new[] { "SkyEnvSnow", "Ark1Env0", "Farm1Lv0Env0", "EnvSnow" }, Shown(snow));
+        Assert.Equal(new[] { "SkyEnvSnow", "Ark1Env0", "Farm1Lv0Env0", "EnvSnow" }, PlayerRun.Shown(snow));
 
         string desert = run.Ask("call MapLayer OnBottomBtnMapSelectLisitener;look");
         Assert.Contains("mapTip: 当前目的地：沙漠(未解锁)", desert);
@@ -47,14 +44,14 @@ public class MapTests
         // The map just unlocked is the destination: the ark, its farms and the run go there.
         string main = run.Ask("click MapLayer StartBtn;wait 1;look;look Sky*;look Ark1Env*;look Farm1Lv0Env*;look EnvSnow;look EnvDesert");
         Assert.Contains("layer LayerMain", main);
-        Assert.Equal(new[] { "SkyEnvDesert", "Ark1Env1", "Farm1Lv0Env1", "EnvDesert" }, Shown(main));
+        Assert.Equal(new[] { "SkyEnvDesert", "Ark1Env1", "Farm1Lv0Env1", "EnvDesert" }, PlayerRun.Shown(main));
         Assert.Contains("material=Ark1Mat1 texture=Ark1Tex1", main);
         Assert.Contains("material=Farm1Lv0Mat1 texture=Farm1Lv0Tex1", main);
         string game = run.Ask("click MainLayer StartGameBtn;wait 1;look plane;look wharfObjs*;look Stage*(Clone)*");
         Assert.Contains("material=envObjs1", game);
-        Assert.Equal(new[] { "plane", "wharfObjs1" }, Shown(game).Where(n => !n.StartsWith("Stage")));
-        Assert.Contains(Shown(game), n => n.StartsWith("Stage"));
-        Assert.All(Shown(game).Where(n => n.StartsWith("Stage")), n => Assert.StartsWith("StageEnvDesert", n));
+        Assert.Equal(new[] { "plane", "wharfObjs1" }, PlayerRun.Shown(game).Where(n => !n.StartsWith("Stage")));
+        Assert.Contains(PlayerRun.Shown(game), n => n.StartsWith("Stage"));
+        Assert.All(PlayerRun.Shown(game).Where(n => n.StartsWith("Stage")), n => Assert.StartsWith("StageEnvDesert", n));
         run.Close();
         var save = run.Save;
         Assert.Equal(1, (int)save["env"]);

@@ -106,10 +106,19 @@ public sealed class PlayerRun
     /// <summary>The world position `look OBJECT` printed for the shown object of that name.</summary>
     public static float[] Position(string look, string name)
     {
-        Match m = Regex.Match(look, "^" + Regex.Escape(name) + @" active=True pos=\(([^)]*)\)", RegexOptions.Multiline);
-        Assert.True(m.Success, name + " is not shown in: " + look);
-        return m.Groups[1].Value.Split(", ").Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+        float[][] found = Positions(look, Regex.Escape(name));
+        Assert.True(found.Length > 0, name + " is not shown in: " + look);
+        return found[0];
     }
+
+    /// <summary>The world positions `look` printed for the shown objects whose names match the pattern, in order.</summary>
+    public static float[][] Positions(string look, string pattern) =>
+        Regex.Matches(look, "^" + pattern + @" active=True pos=\(([^)]*)\)", RegexOptions.Multiline)
+            .Select(m => m.Groups[1].Value.Split(", ").Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray()).ToArray();
+
+    /// <summary>The names of the shown objects a `look OBJECT` printed, in order.</summary>
+    public static string[] Shown(string look) =>
+        Regex.Matches(look, @"^(\S+) active=True ", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
 
     /// <summary>
     /// Lays the plank towards the next stage, its tip off the stage centre by offset, by reading where

@@ -16,9 +16,6 @@ public class SceneLifeTests
 
     static float[] Floats(string list) => list.Split(", ").Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
 
-    /// <summary>The names among those printed that are shown.</summary>
-    static string[] Shown(string look) => Objects(look).Where(o => o.active).Select(o => o.name).ToArray();
-
     /// <summary>The angle turned between two readings, in 0..360.</summary>
     static float Turned(float before, float after) => ((after - before) % 360 + 360) % 360;
 
@@ -85,7 +82,7 @@ public class SceneLifeTests
         string settle = run.Ask("click ReliveDlg SkipBtn;wait 2;look;look BgCenterImage");
         run.Close();
         Assert.Contains("dlg DlgSettlement", settle);
-        Assert.Equal(new[] { "BgCenterImage" }, Shown(settle));
+        Assert.Equal(new[] { "BgCenterImage" }, PlayerRun.Shown(settle));
     }
 
     [Fact]
@@ -93,7 +90,7 @@ public class SceneLifeTests
     {
         var run = PlayerRun.Veteran().Open(seed: 3);
         string logos = run.Ask("wait 3;look LogoCn;look LogoEn");
-        Assert.Equal(new[] { "LogoCn" }, Shown(logos));
+        Assert.Equal(new[] { "LogoCn" }, PlayerRun.Shown(logos));
         string screen = run.Ask("look;look fitter");
         Assert.Contains("gui  60.00", screen);
         Assert.Contains("rect=(-300.00, 800.00) size=(140.00, 80.00)", screen.Split('\n').Single(l => l.StartsWith("fitter ")));
