@@ -122,16 +122,17 @@ public sealed class PlayerRun
 
     /// <summary>
     /// Lays the plank towards the next stage, its tip off the stage centre by offset, by reading where
-    /// the hero and the newest shown stage are. Returns what the landing printed.
+    /// the hero and the newest shown stage are; held is typed while the plank is held. Returns what the
+    /// landing printed.
     /// </summary>
-    public string Lay(float offset = 0, float settle = 4)
+    public string Lay(float offset = 0, float settle = 4, string held = "")
     {
         string look = Ask("look Hero;look Stage*");
         float[] hero = Position(look, "Hero");
         float[] stage = Position(look, NextStage(look));
         float gap = MathF.Sqrt(MathF.Pow(stage[0] - hero[0], 2) + MathF.Pow(stage[2] - hero[2], 2));
         int frames = (int)MathF.Round((gap + offset - 0.46f) / 0.1f);
-        return Ask(FormattableString.Invariant($"press;wait {frames / 60f};release;wait {settle}"));
+        return Ask(FormattableString.Invariant($"press;wait {frames / 60f};{held}release;wait {settle}"));
     }
 
     /// <summary>The newest shown stage in a `look Stage*`, the one the next plank aims at.</summary>

@@ -17,6 +17,7 @@ public class RunTests
         Assert.Contains("good", good);
         Assert.Contains("dlg DlgShowPet", run.Ask("look"));
         Assert.Contains("press: the screen is covered", run.Ask("press"));
+        Assert.Contains("release: no press was taken", run.Ask("release"));
         run.Uncover();
         run.Lay(0.3f);
         string look = run.Ask("look");
@@ -88,6 +89,22 @@ public class RunTests
         Assert.Equal(200, (int)save["nextMark"]);
         Assert.Equal(600, (int)save["heartCount"]);
         Assert.Equal(new[] { 1, 2 }, save["heroDatas"].AsArray().Select(h => (int)h));
+    }
+
+    [Fact]
+    public void AReleaseReachesTheHeldPlankThoughTheChestHasCoveredTheRunSince()
+    {
+        var run = PlayerRun.Veteran(s => s["curMark"] = 48).Open(seed: 3);
+        run.Ask(PlayerRun.ToRun);
+        // The hero has turned and the chest is still flying to the box: the press is taken, then the
+        // opened chest covers the run while the plank is held.
+        run.Lay(settle: 3.4f);
+        string held = run.Lay(held: "look bgTouch;");
+        Assert.Contains("bgTouch active=True", held);
+        Assert.DoesNotContain("release:", held);
+        Assert.Contains("curScore: 分数：8", run.Ask("look"));
+        run.Close();
+        Assert.Equal(2, (int)run.Save["plateCount"]);
     }
 
     [Fact]
