@@ -37,10 +37,10 @@ public class ArkMgr : MonoSingleton<ArkMgr>
     public void ArkLevelUp()
     {
         AppData.Instance.arkLv++;
-        // The level is capped at 1, so ArkLevelUp can only reach items 0 and 1.
-        if (AppData.Instance.arkLv > 1)
+        // The level is capped at the last ark item the scene holds.
+        if (AppData.Instance.arkLv > arkItems.Count - 1)
         {
-            AppData.Instance.arkLv = 1;
+            AppData.Instance.arkLv = arkItems.Count - 1;
         }
         // The new level is saved before the display is refreshed.
         AppData.Instance.SaveData();

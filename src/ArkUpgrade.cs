@@ -34,7 +34,8 @@ public class ArkUpgrade : BaseUpgrade
     public void OnBtnListener()
     {
         MonoSingleton<SoundManager>.Instance.Play(Constants.SoundId.SoundBtn);
-        if (AppData.Instance.heartCount >= arkInfo.arkUpHeart)
+        // At the top ark level there is no next level to pay for, so no hearts are taken.
+        if (AppData.Instance.heartCount >= arkInfo.arkUpHeart && AppData.Instance.arkLv < MonoSingleton<ArkMgr>.Instance.arkItems.Count - 1)
         {
             // Hearts are taken before ArkLevelUp, and listeners get the reduced balance. The
             // refresh that follows then reads the next level's info.

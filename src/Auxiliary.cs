@@ -42,6 +42,6 @@ public class Auxiliary :MonoBehaviour
     }
     public float GetLength()
     {
-        return transform.localScale.y;
+        return transform.localScale.x;
     }
 }

@@ -104,6 +104,8 @@ public class BaseFarm : MonoBehaviour
         MonoSingleton<SoundManager>.Instance.Play(Constants.SoundId.SoundUpFarm);
         foreach (var item in farmItems)
         {
+            if (item == null)
+                continue;
             if (item.lv == _farmData.lv)
             {
                 item.gameObject.SetActive(true);

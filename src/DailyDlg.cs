@@ -65,8 +65,7 @@ public class DailyDlg : BaseDlg
         },
     };
     /// <summary>
-    /// Neither flag is reset in this class, so once set they stay set for later opens while this
-    /// instance lives.
+    /// Set for one chest; ChestOpen clears both once it has paid.
     /// </summary>
     private bool isDouble;
     private bool isUse;
@@ -304,6 +303,8 @@ public class DailyDlg : BaseDlg
         AppData.Instance.dailyCount++;
         AppData.Instance.dailyCount %= 7;
         AppData.Instance.SaveData();
+        isDouble = false;
+        isUse = false;
     }
 
     /// <summary>

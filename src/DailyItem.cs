@@ -36,14 +36,14 @@ public class DailyItem : MonoBehaviour
                 Unreward.GetComponent<Image>().enabled = false;
             }
         }
-        else if (AppData.Instance.lastDailyDay == Utils.today.Day - 1 || AppData.Instance.lastDailyDay == Utils.today.Day + 30 || AppData.Instance.lastDailyDay == Utils.today.Day + 29)
+        else if (AppData.Instance.lastDailyDay == Utils.today.AddDays(-1).Day)
         {
-            if (info.index < AppData.Instance.lastDailyAwardIndex)
+            if (info.index <= AppData.Instance.lastDailyAwardIndex)
             {
                 mask.SetActive(true);
                 rewardContent.SetActive(true);
             }
-            else if (info.index > AppData.Instance.lastDailyAwardIndex)
+            else if (info.index > AppData.Instance.lastDailyAwardIndex + 1)
             {
                 mask.SetActive(false);
                 rewardContent.SetActive(false);
@@ -51,7 +51,7 @@ public class DailyItem : MonoBehaviour
             }
             else
             {
-                // The slot equal to the award index is the one claimable today; it shows unmasked
+                // The slot after the last claimed one is the one claimable today; it shows unmasked
                 // and keeps its marker.
                 mask.SetActive(false);
                 rewardContent.SetActive(false);

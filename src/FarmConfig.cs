@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 public class FarmConfig : AbstractConfig
 {
@@ -36,7 +37,7 @@ public class FarmConfig : AbstractConfig
             info.lv = int.Parse(item[2]);
             info.heart = int.Parse(item[3]);
             info.petCount = int.Parse(item[4]);
-            info.stageCoinBuff = float.Parse(item[5]);
+            info.stageCoinBuff = float.Parse(item[5], CultureInfo.InvariantCulture);
             info.ticketBuff = int.Parse(item[6]);
             info.scoreGrowBuff = int.Parse(item[7]);
             info.scoreBuff = int.Parse(item[8]);

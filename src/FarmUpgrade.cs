@@ -154,12 +154,12 @@ public class FarmUpgrade : BaseUpgrade
                 Debug.Log("升级方舟..." + AppData.Instance.heartCount);
                 if (AppData.Instance.heartCount >= farmInfo.heartUp)
                 {
-                    // Hearts are spent even when AppData.FarmUpgrade returns false. The refresh
-                    // and the success dialog still run in that case.
-                    AppData.Instance.heartCount -= farmInfo.heartUp;
-                    MonoSingleton<EventCenter>.Instance.TriggerEvent(EventCenter.EventKey.HeartUp, AppData.Instance.heartCount);
+                    // Hearts are spent, and the success dialog shown, only when AppData.FarmUpgrade
+                    // raises the level.
                     if (AppData.Instance.FarmUpgrade(farmId))
                     {
+                        AppData.Instance.heartCount -= farmInfo.heartUp;
+                        MonoSingleton<EventCenter>.Instance.TriggerEvent(EventCenter.EventKey.HeartUp, AppData.Instance.heartCount);
                         MonoSingleton<FarmMgr>.Instance.UpgradeFram(farmId);
                         MonoSingleton<FarmMgr>.Instance.RefreshFarm();
                         for (int i = 0; i < MonoSingleton<FarmMgr>.Instance.farms.Count; i++)
@@ -173,12 +173,12 @@ public class FarmUpgrade : BaseUpgrade
                                 MonoSingleton<FarmMgr>.Instance.farms[i].selectFarm.GetComponent<MeshRenderer>().enabled = false;
                             }
                         }
-                    }
                     
-                    OnRefresh();
+                        OnRefresh();
 
-                    MonoSingleton<UIMgr>.Instance.ShowDlg(Enums.DlgId.DlgUpSuccess, "Farm");
-                    img.GetComponent<Animator>().Play("UpSuccessed");
+                        MonoSingleton<UIMgr>.Instance.ShowDlg(Enums.DlgId.DlgUpSuccess, "Farm");
+                        img.GetComponent<Animator>().Play("UpSuccessed");
+                    }
                 }
                 else
                 {
@@ -201,7 +201,7 @@ public class FarmUpgrade : BaseUpgrade
                 if (MonoSingleton<FarmMgr>.Instance)
                 {
                     // Moving left wraps from home 1 to home 3. If that home has no farm object,
-                    // the id is stepped back and nothing else changes.
+                    // the id is stepped back, wrapping from 3 to 1, and nothing else changes.
                     farmId--;
                     if (farmId < 1)
                     {
@@ -230,6 +230,10 @@ public class FarmUpgrade : BaseUpgrade
                     else
                     {
                         farmId++;
+                        if (farmId > 3)
+                        {
+                            farmId = 1;
+                        }
                     }                    
                 }
                 break;
@@ -239,8 +243,8 @@ public class FarmUpgrade : BaseUpgrade
                 Debug.Log(farmId + "...0.0...");
                 if (MonoSingleton<FarmMgr>.Instance)
                 {
-                    // Moving right wraps from home 3 to home 1, and the id is undone if GetFarm
-                    // finds no farm for it.
+                    // Moving right wraps from home 3 to home 1, and the id is undone, wrapping from
+                    // 1 to 3, if GetFarm finds no farm for it.
                     farmId++;
                     if (farmId > 3)
                     {
@@ -268,6 +272,10 @@ public class FarmUpgrade : BaseUpgrade
                     else
                     {
                         farmId--;
+                        if (farmId < 1)
+                        {
+                            farmId = 3;
+                        }
                     }
                 }
                 break;

@@ -414,8 +414,6 @@ public class GameLayer : BaseLayer
             // coin.
             if (item.value + value >= item.maxValue)
             {
-                // This assignment has no effect, because the next line overwrites it.
-                item.value = item.maxValue;
                 item.value = item.value + value - item.maxValue;
                 Debug.Log("生成一个金币");
                 DynamicData.Instance.petCoin++;
@@ -442,19 +440,20 @@ public class GameLayer : BaseLayer
     }
 
     /// <summary>
-    /// Animates the gained points over about 1 second at value/60 per frame, which is exact only at
-    /// 60 fps. Crossing maxValue opens a chest and waits while isPause is set.
+    /// Animates the gained points over 1 second at value per second, whatever the frame rate.
+    /// Crossing maxValue opens a chest and waits while isPause is set.
     /// </summary>
     private System.Collections.IEnumerator ScoreCoroutine(int value)
     {
         yield return null;
         float time = 1;
-        // At 60 fps, value 3 adds 0.05 per frame, or 3 over 60 frames.
-        float offset = value / 60f;
         tmpHeroCount = 0;
         bgTouch.SetActive(true);
         while (time > 0)
         {
+            // Value per second of frame time: at 60 fps, value 3 adds 0.05 per frame, or 3 over 60
+            // frames.
+            float offset = value * Time.deltaTime;
             tmpScore += offset;
             sliderMark.value = tmpScore;
             curMark.text = Mathf.FloorToInt(tmpScore).ToString();
@@ -470,6 +469,7 @@ public class GameLayer : BaseLayer
                 // not at tmpScore - maxValue.
                 tmpScore = 0;
                 maxValue *= 2;
+                AppData.Instance.nextMark = maxValue;
                 OnRefresh();
             }
             time -= Time.deltaTime;
@@ -829,8 +829,9 @@ public class GameLayer : BaseLayer
             // Moves to the next environment by its enum value.
             type = (EnvType)(type + 1);
             // A locked next environment is unlocked and entered with the pass dialog. A next
-            // environment that is not unlocked and not locked changes nothing.
-            if (!AppData.Instance.unlockEnvs.Contains(type))
+            // environment that is not unlocked and not locked changes nothing. Past the last
+            // environment the run goes back to the snow.
+            if (!AppData.Instance.unlockEnvs.Contains(type) && (int)type <= 2)
             {
                 ///如果锁住
                 if (AppData.Instance.lockMaps.Contains(type))

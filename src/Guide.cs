@@ -22,7 +22,9 @@ public class Guide : MonoBehaviour
             if (!AppData.Instance.completeGuids.Contains(id))
             {
                 backGround.SetActive(true);
-                lastTargetRoot = target.transform.parent.gameObject;
+                // A target still under the background from an earlier enable keeps its first parent.
+                if (target.transform.parent != backGround.transform)
+                    lastTargetRoot = target.transform.parent.gameObject;
                 // The target is moved under the background so it draws above the dim overlay and
                 // can still be clicked.
                 target.transform.SetParent(backGround.transform);
@@ -33,6 +35,7 @@ public class Guide : MonoBehaviour
                 // The halo copies the target's anchors and is 40 by 35 larger, so it surrounds the
                 // button.
                 halo.GetComponent<RectTransform>().sizeDelta = target.GetComponent<RectTransform>().sizeDelta + new Vector2(40, 35);
+                target.GetComponent<Button>().onClick.RemoveListener(OnClickListener);
                 target.GetComponent<Button>().onClick.AddListener(OnClickListener);
             }
             else
@@ -58,12 +61,14 @@ public class Guide : MonoBehaviour
     }
 
     /// <summary>
-    /// Completing a step only adds its id; nothing here hides the overlay.
+    /// Completing a step adds its id, hides the overlay and halo and gives the button back.
     /// </summary>
     public void OnClickListener()
     {
         AppData.Instance.completeGuids.Add(id);
-
+        backGround.SetActive(false);
+        halo.SetActive(false);
+        Disable();
     }
 
 }

@@ -62,9 +62,9 @@ public class GuideAuxiliy : BaseGuide
         {
             AppData.Instance.completeGuids.Add(id);
         }
-        // Starts the exit animation and then disables the image object straight away in Disable.
+        // Starts the exit animation and waits 0.5 s, so it can play, before Disable hides the image.
         auiliyImgPoint.GetComponent<Animator>().Play("GuideAuxiliy_Exit");       
-        Disable();
+        Invoke("Disable", .5f);
     }
 
     public override void ShowGuide()

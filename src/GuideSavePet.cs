@@ -34,6 +34,8 @@ public class GuideSavePet : BaseGuide
     public override void OnClickListener()
     {
         base.OnClickListener();
+        // A click before the automatic close cancels it, so the step completes once.
+        CancelInvoke("OnClickListener");
         if (!AppData.Instance.completeGuids.Contains(id))
         {
             AppData.Instance.completeGuids.Add(id);
@@ -56,8 +58,7 @@ public class GuideSavePet : BaseGuide
         backGround.SetActive(true);
         savePetPoint.SetActive(true);
         savePetPoint.GetComponent<Animator>().Play("GuideSavePet_Enter");
-        // Auto-closes after 5 s. A manual click before then leaves this pending Invoke in place,
-        // so it can fire again.
+        // Auto-closes after 5 s, unless a manual click before then cancels it.
         Invoke("OnClickListener",5);
 
     }

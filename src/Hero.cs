@@ -572,8 +572,7 @@ public class Hero : MonoSingleton<Hero>
         isPlateReady = true;
         nowPetDis = 1;
         heroAnim.Play("Idle");
-        // nowStage is read again after this null check without a guard, so a revive needs a
-        // current stage.
+        // Without a current stage the hero stands at the start and keeps its facing.
         if (MonoSingleton<StageControl>.Instance.nowStage == null)
         {
             transform.position = Vector3.up*0.04f;
@@ -583,10 +582,9 @@ public class Hero : MonoSingleton<Hero>
             transform.position = MonoSingleton<StageControl>.Instance.nowStage.transform.position;
             MonoSingleton<StageControl>.Instance.nowStage.DestroyHeart();
             MonoSingleton<StageControl>.Instance.nowStage.DestroyPet();
+            isRight = !MonoSingleton<StageControl>.Instance.nowStage.isRight;
+            transform.eulerAngles = MonoSingleton<StageControl>.Instance.nowStage.isRight ? Vector3.down * 45 : Vector3.up * 45;
         }
-
-        isRight = !MonoSingleton<StageControl>.Instance.nowStage.isRight;
-        transform.eulerAngles = MonoSingleton<StageControl>.Instance.nowStage.isRight ? Vector3.down * 45 : Vector3.up * 45;
         //设置人物移动
         heroRigidbody.isKinematic = true;
         heroRigidbody.transform.localPosition = Vector3.zero;

@@ -183,7 +183,7 @@ public class MainLayer : BaseLayer
 
     /// <summary>
     /// On the last pointer released, it clears the drag distance and lets the camera coast at the
-    /// last drag speed.
+    /// last drag speed, which is then spent, so a later tap does not coast again.
     /// </summary>
     public void OnPointerUp(BaseEventData eventData)
     {
@@ -193,6 +193,7 @@ public class MainLayer : BaseLayer
             return;
         _dragDis = 0;
         MainCamera.Instance.StartCoroutine(MainCamera.Instance.OnScrollComplete(_scrollSpeed));
+        _scrollSpeed = 0;
     }
 
     /// <summary>
@@ -236,7 +237,6 @@ public class MainLayer : BaseLayer
                 break;
             case "BackSignBtn":
             {
-                SoundManager.Instance.Play(Constants.SoundId.SoundBtn);
                 UIMgr.Instance.ShowLayer(Enums.LayerId.LayerSign);
                 MainCamera.Instance.ChangeCamera(Constants.CameraType.CameraGlobal);
             }
@@ -267,7 +267,6 @@ public class MainLayer : BaseLayer
                 break;
             case "StartGameBtn":
             {
-                SoundManager.Instance.Play(Constants.SoundId.SoundBtn);
                 StartCoroutine(StartGame());
             }
                 break;

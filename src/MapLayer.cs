@@ -148,7 +148,9 @@ public class MapLayer : BaseLayer
                 UIMgr.Instance.ShowDlg(Enums.DlgId.DlgCoin);
                 break;
             case "ExploreBtn":
-                
+                // A map already unlocked, even one whose lock is still opening, is not paid for again.
+                if (AppData.Instance.unlockEnvs.Contains(lockEnv))
+                    break;
                 // Hearts are spent only when the count covers the cost; equal is enough.
                 if (isCompleteTask && lockMapInfo!=null && AppData.Instance.heartCount >= lockMapInfo.unlockCoin)
                 {
@@ -183,11 +185,13 @@ public class MapLayer : BaseLayer
 
     IEnumerator UnLockMap()
     {
+        // The map unlocked now, since lockEnv follows the view while this waits.
+        EnvType env = lockEnv;
         // Waits for the lock animation before hiding the lock image.
         yield return new WaitForSeconds(1f);
 
-        items[(int)lockEnv].lockImg.SetActive(false);
-        items[(int)lockEnv].startBtn.SetActive(true);
+        items[(int)env].lockImg.SetActive(false);
+        items[(int)env].startBtn.SetActive(true);
 
         yield return null;
         effectMapUnLock.SetActive(true);
@@ -221,10 +225,10 @@ public class MapLayer : BaseLayer
         // Normalized position 1 is the top, which is snow, 0.5 desert and 0 oasis.
         var nowValue = mapScroller.verticalNormalizedPosition;
 
-        // Within 0.05 of a stop, the drag is left where it is and no snapping runs.
+        // Within 0.05 of a stop, the drag ends on that stop, as a release with no speed does.
         if (Mathf.Abs(nowValue) < 0.05f || Mathf.Abs(nowValue - 0.5f) < 0.05f || Mathf.Abs(nowValue - 1f) < 0.05f)
         {
-            return;
+            scrollSpeed = 0f;
         }
 
         float targetPos = 0f;
@@ -370,13 +374,14 @@ public class MapLayer : BaseLayer
 
         var nowValue = mapScroller.verticalNormalizedPosition;
 
-        // If the target equals the current value, maxTimer is 0 and the loop exits after one pass.
+        // If the target equals the current value, maxTimer is 0 and the position is the target at
+        // once.
         float maxTimer = Mathf.Abs(value - nowValue) / Mathf.Abs(speed / 2f);
 
         float timer = 0f;
         while(true)
         {
-            mapScroller.verticalNormalizedPosition = Mathf.Lerp(nowValue, value, timer / maxTimer);
+            mapScroller.verticalNormalizedPosition = Mathf.Lerp(nowValue, value, maxTimer > 0f ? timer / maxTimer : 1f);
 
             for (int i = 0; i < items.Length; ++i)
             {

@@ -84,10 +84,10 @@ public class Net : MonoBehaviour
         if (deviceID == "-1")
         {
             deviceID = SystemInfo.deviceUniqueIdentifier;
-            if (deviceID == "-1")
+            if (deviceID == SystemInfo.unsupportedIdentifier)
             {
-                // If the platform identifier also reads "-1", an MD5 of the current second plus a
-                // random fraction is used instead.
+                // If the platform has no identifier, an MD5 of the current second plus a random
+                // fraction is used instead.
                 deviceID = Utils.GetMD5((DateTime.Now.Second + UnityEngine.Random.Range(0f, 1f)).ToString());
                 Debug.Log("deviceID:" + deviceID);
             }
@@ -148,8 +148,8 @@ public class Net : MonoBehaviour
         // openId or rankIndex.
         JsonData data = dd["msg"].ToString();
 
-        JsonData a = dd["msg"]["openId"];
-        JsonData b = dd["msg"]["rankIndex"];
+        JsonData a = dd["msg"].IsObject && dd["msg"].ContainsKey("openId") ? dd["msg"]["openId"] : null;
+        JsonData b = dd["msg"].IsObject && dd["msg"].ContainsKey("rankIndex") ? dd["msg"]["rankIndex"] : null;
         if (data != null)
         {
             if (b != null)
@@ -193,7 +193,7 @@ public class Net : MonoBehaviour
         Debug.Log("上传分数返回来的数据.." + str);
         JsonData dd = JsonMapper.ToObject(str);
         JsonData data = dd["msg"].ToString();
-        JsonData b = dd["msg"]["rankIndex"];
+        JsonData b = dd["msg"].IsObject && dd["msg"].ContainsKey("rankIndex") ? dd["msg"]["rankIndex"] : null;
         if (data != null && b != null)
         {
             AppData.Instance.rankIndex = b.ToString();
@@ -215,9 +215,8 @@ public class Net : MonoBehaviour
     {
         Debug.Log("发送的数据.." + dic);
         UnityWebRequest request = new UnityWebRequest(url, "POST");
-        // Encoding.Default depends on the platform, so non-ASCII names may be sent in different
-        // bytes on different devices.
-        byte[] postBytes = Encoding.Default.GetBytes(dic);
+        // The JSON body is sent as UTF-8 on every platform, so non-ASCII names arrive intact.
+        byte[] postBytes = Encoding.UTF8.GetBytes(dic);
         UploadHandlerRaw uploader = new UploadHandlerRaw(postBytes);
         request.uploadHandler = uploader;
         request.downloadHandler = new DownloadHandlerBuffer();
@@ -236,6 +235,7 @@ public class Net : MonoBehaviour
         {
             Debug.LogError("错误..");
         }
+        request.Dispose();
     }
     /// <summary>
     /// 加载排行榜

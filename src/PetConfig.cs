@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 public class PetConfig : AbstractConfig
 {
@@ -47,7 +48,7 @@ public class PetConfig : AbstractConfig
         // Collects distinct ids, so petCount counts pets, not rows: rows for ids 1,1,2 give 2.
         List<int> ids = new List<int>();
 
-        // Expects at least 16 columns; float columns use float.Parse with the current culture.
+        // Expects at least 16 columns; float columns are read with a dot, whatever the culture.
         foreach (var item in data)
         {
             Constants.PetInfo info = new Constants.PetInfo();
@@ -57,14 +58,14 @@ public class PetConfig : AbstractConfig
             info.lv = int.Parse(item[2]);
             info.heart = int.Parse(item[3]);
             info.img = item[4];
-            info.petRefresh = float.Parse(item[5]);
-            info.ticketBuff = float.Parse(item[6]);
-            info.bestBuff = float.Parse(item[7]);
-            info.heartBuff = float.Parse(item[8]);
+            info.petRefresh = float.Parse(item[5], CultureInfo.InvariantCulture);
+            info.ticketBuff = float.Parse(item[6], CultureInfo.InvariantCulture);
+            info.bestBuff = float.Parse(item[7], CultureInfo.InvariantCulture);
+            info.heartBuff = float.Parse(item[8], CultureInfo.InvariantCulture);
             info.prefab = item[9];
             info.env = (Constants.EnvType)int.Parse(item[10]);
             info.scoreTarget = int.Parse(item[11]);
-            info.stageRate = float.Parse(item[12]);
+            info.stageRate = float.Parse(item[12], CultureInfo.InvariantCulture);
             info.conditionType = int.Parse(item[13]);
             info.conditionCount = int.Parse(item[14]);
             info.nextTip = item[15];

@@ -17,8 +17,8 @@ public class PetTipDlg : BaseDlg
         for (int i = 0; i < petInfos.Count; i++)
         {
             // Item views are pooled: existing ones are reused, and new ones are cloned from the
-            // template under the same parent. Extra items left from a longer earlier list stay
-            // active.
+            // template under the same parent. Extra items left from a longer earlier list are
+            // hidden below.
             if (items.Count > i)
             {
                 items[i].OnShow(petInfos[i]);
@@ -31,6 +31,10 @@ public class PetTipDlg : BaseDlg
                 item.gameObject.SetActive(true);
                 items.Add(item);
             }
+        }
+        for (int i = petInfos.Count; i < items.Count; i++)
+        {
+            items[i].gameObject.SetActive(false);
         }
     }
 

@@ -161,7 +161,7 @@ public class PetUpgrade : BaseUpgrade
                 startBtn.SetActive(false);
             }
 
-            // The displayed cap is 8, while the follow buttons admit up to 9.
+            // The follow buttons admit up to 8, the cap shown here.
             followCount.text = "(" + AppData.Instance.selectPet.Count.ToString() + "/8)";
             followImg.SetActive(isFollow);
         }
@@ -183,12 +183,19 @@ public class PetUpgrade : BaseUpgrade
                     AppData.Instance.heartCount -= petInfo.heart;
                     EventCenter.Instance.TriggerEvent(EventCenter.EventKey.HeartUp, AppData.Instance.heartCount);
                     AppData.Instance.PetUpgrade(petData.id);
-                    pet.PetUpgrade();
-                    pet.SetHappy();
+                    // The farm may hold no object for this pet, as OnRefresh allows.
+                    if (pet != null)
+                    {
+                        pet.PetUpgrade();
+                        pet.SetHappy();
+                    }
                     SoundManager.Instance.Play(Constants.SoundId.SoundPetUp);
                     UIMgr.Instance.ShowDlg(Enums.DlgId.DlgUpSuccess, "Pet");
                     img.GetComponent<Animator>().Play("UpPetSuccess");
-                    pet.SetFarmIdle();
+                    if (pet != null)
+                    {
+                        pet.SetFarmIdle();
+                    }
                     OnRefresh();
                 }
                 else
@@ -225,7 +232,7 @@ public class PetUpgrade : BaseUpgrade
                 break;
             case "RideBtn":
             {
-                if (AppData.Instance.selectPet.Count < 9)
+                if (AppData.Instance.selectPet.Count < 8)
                 {
                     AppData.Instance.selectPet.Add(petIndex);
                 }
@@ -243,7 +250,7 @@ public class PetUpgrade : BaseUpgrade
                 } 
                 else
                 {
-                    if (AppData.Instance.selectPet.Count < 9)
+                    if (AppData.Instance.selectPet.Count < 8)
                     {
                         AppData.Instance.selectPet.Add(petData.id);
                         isFollow = true;
@@ -266,7 +273,6 @@ public class PetUpgrade : BaseUpgrade
             }
             case "StartBtn":
             {
-                SoundManager.Instance.Play(Constants.SoundId.SoundBtn);
                 StartCoroutine(StartGame());
                 break;
             }

@@ -63,7 +63,7 @@ public class ReliveDlg : BaseDlg
         }
         // When ads are on, coin revive is hidden after the first revive, so the ad is the only
         // choice left.
-        if (DynamicData.Instance.reliveCount == 1 && AppSetting.Instance.isAd)
+        if (DynamicData.Instance.reliveCount >= 1 && AppSetting.Instance.isAd)
         {
             coinRelive.SetActive(false);
         }

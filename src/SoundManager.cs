@@ -116,6 +116,7 @@ public class SoundManager : MonoSingleton<SoundManager>
             {
                 effect = effectRoot.AddComponent<AudioSource>();
                 effect.loop = false;
+                effect.volume = Power;
                 effects.Add(effect);
             }
             effect.clip = info.clip;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class StageConfig : AbstractConfig
@@ -59,7 +60,7 @@ public class StageConfig : AbstractConfig
             info.env = (Constants.EnvType)int.Parse(item[1]);
             info.plate = int.Parse(item[2]);
             // Columns 3 and 4 are comma lists, e.g. "1.5,2" gives [1.5, 2].
-            info.dis = new List<float>(Array.ConvertAll(item[3].Split(','), float.Parse));
+            info.dis = new List<float>(Array.ConvertAll(item[3].Split(','), s => float.Parse(s, CultureInfo.InvariantCulture)));
             info.stageTypes = new List<Constants.StageType>(Array.ConvertAll(item[4].Split(','), s => (Constants.StageType)int.Parse(s)));
 
             infos.Add(info);

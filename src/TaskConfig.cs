@@ -44,15 +44,15 @@ public class TaskConfig : AbstractConfig
     }
 
     /// <summary>
-    /// Range(int, int) excludes the upper bound, so the last row is never returned.
+    /// Range(int, int) excludes the upper bound, so any row can be returned.
     /// </summary>
     public Constants.TaskInfo GetRandomTask()
     {
-        int rand = UnityEngine.Random.Range(0, infos.Count - 1);
-        // Rerolls only while the chosen task is held and the held count equals the table size.
-        while (AppData.Instance.taskInfos.Contains(infos[rand]) && AppData.Instance.taskInfos.Count == infos.Count)
+        int rand = UnityEngine.Random.Range(0, infos.Count);
+        // Rerolls while the chosen task is held and some task of the table is not.
+        while (AppData.Instance.taskInfos.Contains(infos[rand]) && AppData.Instance.taskInfos.Count < infos.Count)
         {
-            rand = UnityEngine.Random.Range(0, infos.Count - 1);
+            rand = UnityEngine.Random.Range(0, infos.Count);
         }
         return infos[rand];
     }

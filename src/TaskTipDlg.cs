@@ -45,9 +45,10 @@ public class TaskTipDlg : BaseDlg
         }
         OnRefresh();
 
-        // The reference is only cleared here. A coroutine that is still running is not stopped.
+        // A show still running is stopped, so only the new one hides the panel.
         if (showTaskCoroutine != null)
         {
+            StopCoroutine(showTaskCoroutine);
             showTaskCoroutine = null;
         }
         showTaskCoroutine = StartCoroutine(ShowTaskList());

@@ -141,19 +141,19 @@ public class TaskTipItem : MonoBehaviour
     }
 
     /// <summary>
-    /// The order matters. Completion is recorded first, the hearts are paid after the 1.5-second
-    /// animation, and then the task is removed from the shared list and the HeartUp listeners are
-    /// told.
+    /// The order matters. Completion is recorded and the hearts are paid first, so a row closed
+    /// during the 1.5-second animation still pays; after it the task is removed from the shared
+    /// list and the HeartUp listeners are told.
     /// </summary>
     IEnumerator HeartAnimPlay()
     {
         AppData.Instance.completeTasks.Add(_info.taskId);
+        AppData.Instance.heartCount += _info.heartReward;
         heartPrefab.SetActive(true);
         heartAnim.Play("AddDiamondAnim");
         yield return new WaitForSeconds(1.5f);
         MonoSingleton<SoundManager>.Instance.Play(SoundId.SoundPetCoin);
         heartPrefab.SetActive(false);
-        AppData.Instance.heartCount += _info.heartReward;
         // The task is removed from the data list only. The row stays visible until the owning
         // dialog refreshes.
         AppData.Instance.taskInfos.Remove(_info);

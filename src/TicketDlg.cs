@@ -42,13 +42,12 @@ public class TicketDlg : BaseDlg
         // Waits one frame so LoadVisiter has filled nowVisiters before it is counted.
         yield return null;
         timer = 4f;
-        // The step per frame is visitors / 240, so the count reaches the total in 240 frames. That
-        // is 4 seconds at 60 fps. At a lower frame rate the 4-second timer ends before the total
-        // is reached.
-        offset = MonoSingleton<CruiseMgr>.Instance.nowVisiters.Count / 240f;
+        // The step is visitors / 4 per second, so the count reaches the total when the 4-second
+        // timer ends, at any frame rate.
+        offset = MonoSingleton<CruiseMgr>.Instance.nowVisiters.Count / 4f;
         while (timer>0)
         {
-            temp += offset;
+            temp += offset * Time.deltaTime;
             string tempText = "X" + Mathf.FloorToInt(temp).ToString();
             // The sound and the scale animation play only when the shown whole number changes.
             if (tempText!=heartPeopleCount.text)

@@ -9,9 +9,12 @@ public class DailyTests
     public void ClaimShowsTheSlotChestAndHidePaysTheSlot()
     {
         var run = Yesterday(3).Open(seed: 3);
-        string opened = run.Ask("wait 3;look;look dailyChests3");
+        string opened = run.Ask("wait 3;look;look dailyChests3;look mask;look Unreward");
         Assert.Contains("DailyBtn/Text: 领取奖励", opened);
         Assert.Contains("dailyChests3 active=False", opened);
+        // Days 1 to 3 were claimed; day 4, today's, keeps its marker and the later days lose theirs.
+        Assert.Equal(new[] { true, true, true, false, false, false, false }, PlayerRun.Lines(opened, "mask").Select(l => l.Contains("active=True")));
+        Assert.Equal(new[] { true, true, true, true, false, false, false }, PlayerRun.Lines(opened, "Unreward").Select(l => l.Contains("enabled=True")));
 
         string claimed = run.Ask("click DailyDlg DailyBtn;look;look DailyBtn;look boxAnim;look effectRoot");
         JsonObject save = run.Save;

@@ -19,12 +19,12 @@ public class MapTests
     [Fact]
     public void UnlockingTheDesertPaysItsCostMakesItTheDestinationAndTheArkAndTheRunGoThere()
     {
-        var run = PlayerRun.Veteran(s => s["heartCount"] = 900).Open(seed: 1);
+        var run = PlayerRun.Veteran(s => s["heartCount"] = 1700).Open(seed: 1);
         string snow = run.Ask(ToMap + ";look;look Sky*;look Ark1Env*;look Farm1Lv0Env*;look EnvSnow;look EnvDesert");
         Assert.Contains("layer LayerMap", snow);
         Assert.Equal(new[] { "已选择", "未解锁", "未解锁" }, Labels(snow));
         Assert.Contains("mapTip: 当前目的地：雪原", snow);
-        Assert.Contains("heartCount: 900", snow);
+        Assert.Contains("heartCount: 1700", snow);
         Assert.Equal(new[] { "SkyEnvSnow", "Ark1Env0", "Farm1Lv0Env0", "EnvSnow" }, PlayerRun.Shown(snow));
 
         string desert = run.Ask("call MapLayer OnBottomBtnMapSelectLisitener;look");
@@ -32,13 +32,14 @@ public class MapTests
         Assert.Contains("unlockCoinText: 800", desert);
         Assert.Equal(new[] { "已解锁", "未解锁", "未解锁" }, Labels(desert));
 
-        string paid = run.Ask("click MapLayer ExploreBtn;look;look lockImg");
-        Assert.Contains("heartCount: 900", paid);
+        // A second tap while the lock opens pays nothing more.
+        string paid = run.Ask("click MapLayer ExploreBtn;click MapLayer ExploreBtn;look;look lockImg");
+        Assert.Contains("heartCount: 1700", paid);
         Assert.Contains("playing=Lock", paid);
         string unlocked = run.Ask("wait 3;look");
         Assert.Contains("mapTip: 当前目的地：沙漠", unlocked);
         Assert.DoesNotContain("(未解锁)", unlocked);
-        Assert.Contains("heartCount: 100", unlocked);
+        Assert.Contains("heartCount: 900", unlocked);
         Assert.Equal(new[] { "已解锁", "已选择", "未解锁" }, Labels(unlocked));
 
         // The map just unlocked is the destination: the ark, its farms and the run go there.
@@ -57,7 +58,7 @@ public class MapTests
         Assert.Equal(1, (int)save["env"]);
         Assert.Equal(new[] { 0, 1 }, Ints(save["unlockEnvs"]));
         Assert.Equal(new[] { 2 }, Ints(save["lockMaps"]));
-        Assert.Equal(100, (int)save["heartCount"]);
+        Assert.Equal(900, (int)save["heartCount"]);
     }
 
     [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 public class ReliveTests
 {
     [Fact]
-    public void HeartsBuyAReliveOnTheStageThenOnlyAWatchedVideoUntilTheDearerThirdRelive()
+    public void HeartsBuyAReliveOnTheStageThenOnlyAWatchedVideo()
     {
         var run = PlayerRun.Veteran(s => s["heartCount"] = 1000).Open(seed: 3);
         run.Ask(PlayerRun.ToRun);
@@ -52,12 +52,11 @@ public class ReliveTests
         Assert.Contains("heartCount: 700", video);
 
         run.Lay(2, settle: 3);
-        run.Ask("click ReliveDlg CoinReliveBtn;wait 1");
-        string third = run.Ask("look");
-        Assert.DoesNotContain("dlg DlgRelive", third);
-        Assert.Contains("heartCount: 200", third);
+        Assert.Contains("CoinReliveBtn is not shown", run.Ask("click ReliveDlg CoinReliveBtn"));
+        run.Ask("click ReliveDlg VideoReliveBtn;wait 1");
+        Assert.DoesNotContain("dlg DlgRelive", run.Ask("look"));
         run.Close();
-        Assert.Equal(200, (int)run.Save["heartCount"]);
+        Assert.Equal(700, (int)run.Save["heartCount"]);
     }
 
     [Fact]

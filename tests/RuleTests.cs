@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Constants;
@@ -79,13 +80,35 @@ public class RuleTests
     }
 
     [Fact]
-    public void ARandomTaskIsNeverTheLastRow()
+    public void ARandomTaskIsAnyRowNotHeldWhileSomeRowIsFree()
     {
-        Game();
+        AppData app = Game();
         var tasks = Config<TaskConfig>(Enumerable.Range(1, 5).Select(i => Task(i)).ToArray());
         UnityEngine.Random.InitState(7);
+        app.taskInfos = tasks.GetTasks(0, 3);
         var drawn = Enumerable.Range(0, 200).Select(_ => tasks.GetRandomTask().taskId).Distinct().OrderBy(i => i);
-        Assert.Equal(new[] { 1, 2, 3, 4 }, drawn);
+        Assert.Equal(new[] { 4, 5 }, drawn);
+
+        app.taskInfos = tasks.GetTasks(0, 5);
+        Assert.InRange(tasks.GetRandomTask().taskId, 1, 5);
+    }
+
+    [Fact]
+    public void TablesReadDecimalsWithADotWhateverTheDevicesCulture()
+    {
+        CultureInfo before = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var stages = Config<StageConfig>("0\t0\t5\t3.5,5\t0");
+            Assert.Equal(new[] { 3.5f, 5f }, stages.GetStageInfo(0, EnvType.EnvSnow).dis);
+            var pets = Config<PetConfig>(Pet(1, 1));
+            Assert.Equal(0.2f, pets.GetPetInfo(1, 1).stageRate);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = before;
+        }
     }
 
     [Fact]

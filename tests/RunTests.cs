@@ -138,6 +138,48 @@ public class RunTests
     }
 
     [Fact]
+    public void ReachingTheLastMapsTargetStartsTheProgressAgainFromTheSnow()
+    {
+        var run = PlayerRun.Veteran(s =>
+        {
+            s["env"] = 2;
+            s["unlockEnvs"] = new JsonArray(0, 1, 2);
+            s["lockMaps"] = new JsonArray();
+        }).Open(seed: 3);
+        run.Ask(PlayerRun.ToRun);
+        // The oasis's target is 70 planks, so the 71st landing reaches 100 %.
+        for (int i = 0; i < 70; i++)
+        {
+            run.Lay();
+            run.Uncover();
+        }
+        run.Lay();
+        string wrapped = run.Ask("look");
+        Assert.Contains("levelRate: 0%", wrapped);
+        Assert.DoesNotContain("dlg DlgPass", wrapped);
+        run.Close();
+        Assert.Equal(0, (int)run.Save["env"]);
+    }
+
+    [Fact]
+    public void AFullPetBarPaysACoinAndKeepsWhatIsLeftOfTheGain()
+    {
+        var run = PlayerRun.Veteran(s =>
+        {
+            s["petDatas"] = new JsonArray(JsonNode.Parse("{\"index\":1,\"id\":1,\"lv\":1,\"exp\":0,\"timeGrow\":0}"));
+            s["selectPet"] = new JsonArray(1);
+        }).Open(seed: 3);
+        run.Ask(PlayerRun.ToRun);
+        // A best plank scores 4 and the following bear's best buff 1, on a bar of 10.
+        run.Lay();
+        run.Uncover();
+        Assert.Contains("value=5/10", PlayerRun.Lines(run.Ask("look petSlider(Clone)"), "petSlider(Clone)")[0]);
+        run.Lay();
+        Assert.Contains("value=0/10", PlayerRun.Lines(run.Ask("look petSlider(Clone)"), "petSlider(Clone)")[0]);
+        run.Close();
+    }
+
+    [Fact]
     public void TheHelperGuideGivesFivePlanksWithoutAnAdAndEachPressUsesOne()
     {
         var run = PlayerRun.Veteran(s => s["completeGuids"] = new JsonArray(1, 2, 5, 6, 7, 8, 9, 10, 11, 12, 13)).Open(seed: 3);

@@ -51,8 +51,10 @@ public class SignTests
         Assert.Contains("isOn=True", Line(opened, "PowerToggle"));
         Assert.Contains("value=0.6/1", Line(opened, "Slider"));
 
-        string off = run.Ask("click SetDlg MusicToggle;look music;look musicImage");
+        string off = run.Ask("click SetDlg MusicToggle;look music;look musicImage;look effectRoot");
         Assert.DoesNotContain("sounds=", Line(off, "music"));
+        // Both click sounds play, each on a source added at the saved volume.
+        Assert.Contains("sounds=SoundBtn@0.6,SoundBtn@0.6", Line(off, "effectRoot"));
         Assert.Contains("playing=MusicToggle_Off", Line(off, "musicImage"));
         string on = run.Ask("click SetDlg MusicToggle;look music;look musicImage");
         Assert.Contains("sounds=SoundMain", Line(on, "music"));

@@ -79,6 +79,17 @@ public class TaskTests
     }
 
     [Fact]
+    public void ATaskReachedBeforeTheRunIsPaidThoughTheRunIsLeftDuringItsAnimation()
+    {
+        var run = PlayerRun.Veteran(s => s["plateCount"] = 3)
+            .Play(PlayerRun.ToRun + ";click GameLayer PauseBtn;click PauseDlg ArkBtn;wait 2;look", seed: 3);
+        Assert.Contains("layer LayerMain", run.After("look"));
+        var save = run.Save;
+        Assert.Equal(550, (int)save["heartCount"]);
+        Assert.Equal(new[] { 1 }, save["completeTasks"].AsArray().Select(t => (int)t));
+    }
+
+    [Fact]
     public void TimeAwayAddsOneTaskPerSixHoursUpToThreeAtStartAndOnTheRunTip()
     {
         ulong before = PlayerRun.Now();

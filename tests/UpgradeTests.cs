@@ -49,12 +49,15 @@ public class UpgradeTests
         Assert.InRange(far, 10f, 11f);
         Assert.Equal(far, PlayerRun.Position(run.Ask("drag 1500;wait 2;look MainCamera"), "MainCamera")[2]);
         Assert.True(PlayerRun.Position(run.Ask("drag -1500;wait 2;look MainCamera"), "MainCamera")[2] < 10f);
-        Assert.Contains("FarmUpgrade/nameText: 雪原牧场", run.Ask("tap Farm1;look"));
+        // A swipe's speed is spent on its release, so a tap after it leaves the camera on farm 1.
+        string farm1 = run.Ask("drag 300;wait 2;tap Farm1;wait 1.5;look;look MainCamera");
+        Assert.Contains("FarmUpgrade/nameText: 雪原牧场", farm1);
+        Assert.Equal(new[] { -5f, 43.7f, -34f }, PlayerRun.Position(farm1, "MainCamera"));
         run.Close();
     }
 
     [Fact]
-    public void TheArkUpgradePaysItsCostStaysAtTheTopLevelAndRefusesWhenShort()
+    public void TheArkUpgradePaysItsCostAndTakesNothingAtTheTopLevel()
     {
         var run = PlayerRun.Veteran(s =>
         {
@@ -75,14 +78,13 @@ public class UpgradeTests
         Assert.Contains("ArkItem0 active=False", ark);
         Assert.Contains("ArkItem1 active=True", ark);
 
-        // Level 1 is the top: the cost is paid and the level stays.
+        // Level 1, the last ark item, is the top: the level stays and no hearts are taken.
         string top = run.Ask("click ArkUpgrade;look");
         Assert.Contains("arkName: 方舟", top);
-        Assert.Contains("heartCount: 100", top);
-        Assert.Contains("heartCount: 100", run.Ask("click ArkUpgrade;look"));
+        Assert.Contains("heartCount: 700", top);
         run.Close();
         Assert.Equal(1, (int)run.Save["arkLv"]);
-        Assert.Equal(100, (int)run.Save["heartCount"]);
+        Assert.Equal(700, (int)run.Save["heartCount"]);
     }
 
     [Fact]
@@ -175,12 +177,12 @@ public class UpgradeTests
     }
 
     [Fact]
-    public void FollowAndRideAddOrRemoveThePetUpToNineFollowers()
+    public void FollowAndRideAddOrRemoveThePetUpToEightFollowers()
     {
         var run = PlayerRun.Veteran(s =>
         {
             s["petDatas"] = Pets(Enumerable.Range(1, 10).Select(id => (id, 1)).ToArray());
-            s["selectPet"] = new JsonArray(Enumerable.Range(2, 9).Select(id => (JsonNode)id).ToArray());
+            s["selectPet"] = new JsonArray(Enumerable.Range(3, 8).Select(id => (JsonNode)id).ToArray());
         }).Open(seed: 1);
         string bear = run.Ask(PlayerRun.ToFarmPanel + ";call UpgradeCenter SetSelect PetTab;click PetUpgrade FollowBtn;look");
         Assert.Contains("petName: 幼年期北极熊", bear);
@@ -191,15 +193,15 @@ public class UpgradeTests
         Assert.Contains("petName: 幼年期熊猫", panda);
         Assert.Contains("follow: 取消跟随", panda);
         Assert.Contains("follow: 立即跟随", panda.Substring(panda.LastIndexOf("> look")));
-        Assert.Contains("followCount: (8/8)", panda);
+        Assert.Contains("followCount: (7/8)", panda);
 
         string ride = run.Ask("click PetUpgrade PetLeftImage;click PetUpgrade RideBtn;look;look RideBtn");
         Assert.Contains("petName: 幼年期北极熊", ride);
         Assert.Contains("follow: 取消跟随", ride);
-        Assert.Contains("followCount: (9/8)", ride);
+        Assert.Contains("followCount: (8/8)", ride);
         Assert.Contains("RideBtn active=False", ride);
         run.Close();
-        Assert.Equal(Enumerable.Range(2, 8).Append(1), run.Save["selectPet"].AsArray().Select(p => (int)p));
+        Assert.Equal(Enumerable.Range(3, 7).Append(1), run.Save["selectPet"].AsArray().Select(p => (int)p));
     }
 
     [Fact]

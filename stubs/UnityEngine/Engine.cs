@@ -87,6 +87,8 @@ namespace UnityEngine
     /// <summary>A data folder stands for one device.</summary>
     public static class SystemInfo
     {
+        public const string unsupportedIdentifier = "n/a";
+
         public static string deviceUniqueIdentifier
         {
             get

@@ -243,6 +243,8 @@ namespace UnityEngine
 
         public void Invoke(string method, float time) => Host.invokes.Add((this, method, Time.time + time));
 
+        public void CancelInvoke(string method) => Host.invokes.RemoveAll(i => i.target == this && i.method == method);
+
     }
 
     public class ScriptableObject : Object
