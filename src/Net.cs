@@ -148,8 +148,8 @@ public class Net : MonoBehaviour
         // openId or rankIndex.
         JsonData data = dd["msg"].ToString();
 
-        JsonData a = dd["msg"].IsObject && dd["msg"].ContainsKey("openId") ? dd["msg"]["openId"] : null;
-        JsonData b = dd["msg"].IsObject && dd["msg"].ContainsKey("rankIndex") ? dd["msg"]["rankIndex"] : null;
+        JsonData a = MsgField(dd, "openId");
+        JsonData b = MsgField(dd, "rankIndex");
         if (data != null)
         {
             if (b != null)
@@ -193,7 +193,7 @@ public class Net : MonoBehaviour
         Debug.Log("上传分数返回来的数据.." + str);
         JsonData dd = JsonMapper.ToObject(str);
         JsonData data = dd["msg"].ToString();
-        JsonData b = dd["msg"].IsObject && dd["msg"].ContainsKey("rankIndex") ? dd["msg"]["rankIndex"] : null;
+        JsonData b = MsgField(dd, "rankIndex");
         if (data != null && b != null)
         {
             AppData.Instance.rankIndex = b.ToString();
@@ -202,6 +202,15 @@ public class Net : MonoBehaviour
         // The ranking load only runs after the score upload replies, so the list reflects the new
         // score.
         LoadRanking();
+    }
+
+    /// <summary>
+    /// The reply's msg value under key, or null when msg is not an object or has no such key.
+    /// </summary>
+    static JsonData MsgField(JsonData reply, string key)
+    {
+        JsonData msg = reply["msg"];
+        return msg.IsObject && msg.ContainsKey(key) ? msg[key] : null;
     }
 
     public delegate void WebRequestBack(string ssid);
