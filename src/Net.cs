@@ -97,8 +97,7 @@ public class Net : MonoBehaviour
         {
             // Range with int arguments excludes the upper bound, so the avatar ID falls in 1 to
             // 15.
-            var id = UnityEngine.Random.Range(1, 16);
-            avatarID = id.ToString();
+            avatarID = UnityEngine.Random.Range(1, 16).ToString();
             AppData.Instance.avatarID = avatarID;
         }
         if (nickName == "-1")
@@ -123,7 +122,7 @@ public class Net : MonoBehaviour
     {
         LoginJson loginJson = new LoginJson
         {
-            rpc = 201,
+            rpc = (int)RPC.Login,
             openId = deviceID,
             avatarUrl = avatarID,
             userName = nickName
@@ -133,8 +132,8 @@ public class Net : MonoBehaviour
         {
             { "data" , loginJson }
         };
-        var pp = JsonMapper.ToJson(data);
-        StartCoroutine(Send(pp, LoginReciver));
+        var body = JsonMapper.ToJson(data);
+        StartCoroutine(Send(body, LoginReciver));
     }
     /// <summary>
     /// 登录返回
@@ -143,22 +142,22 @@ public class Net : MonoBehaviour
     public void LoginReciver(string str)
     {
         Debug.Log("登录返回来的数据.." + str);
-        JsonData dd = JsonMapper.ToObject(str);
+        JsonData reply = JsonMapper.ToObject(str);
         // The msg node is turned into a string here, so this check does not test whether msg holds
         // openId or rankIndex.
-        JsonData data = dd["msg"].ToString();
+        JsonData data = reply["msg"].ToString();
 
-        JsonData a = MsgField(dd, "openId");
-        JsonData b = MsgField(dd, "rankIndex");
+        JsonData openIdNode = MsgField(reply, "openId");
+        JsonData rankIndexNode = MsgField(reply, "rankIndex");
         if (data != null)
         {
-            if (b != null)
+            if (rankIndexNode != null)
             {
-                AppData.Instance.rankIndex = b.ToString();
+                AppData.Instance.rankIndex = rankIndexNode.ToString();
             }
-            if (a != null)
+            if (openIdNode != null)
             {
-                AppData.Instance.deviceID = a.ToString();
+                AppData.Instance.deviceID = openIdNode.ToString();
             }
         }
         AppData.Instance.SaveData();
@@ -171,18 +170,18 @@ public class Net : MonoBehaviour
     /// </summary>
     public void UploadScore()
     {
-        UploadScoreJson loginJson = new UploadScoreJson
+        UploadScoreJson uploadJson = new UploadScoreJson
         {
-            rpc = 302,
+            rpc = (int)RPC.UploadMaxScore,
             openId = deviceID,
             score = AppData.Instance.maxScore.ToString(),
         };
         Dictionary<string, UploadScoreJson> data = new Dictionary<string, UploadScoreJson>()
         {
-            { "data" , loginJson }
+            { "data" , uploadJson }
         };
-        var pp = JsonMapper.ToJson(data);
-        StartCoroutine(Send(pp, LoadScoreReciver));
+        var body = JsonMapper.ToJson(data);
+        StartCoroutine(Send(body, LoadScoreReciver));
     }
     /// <summary>
     /// 上传分数返回来的数据
@@ -191,12 +190,12 @@ public class Net : MonoBehaviour
     public void LoadScoreReciver(string str)
     {
         Debug.Log("上传分数返回来的数据.." + str);
-        JsonData dd = JsonMapper.ToObject(str);
-        JsonData data = dd["msg"].ToString();
-        JsonData b = MsgField(dd, "rankIndex");
-        if (data != null && b != null)
+        JsonData reply = JsonMapper.ToObject(str);
+        JsonData data = reply["msg"].ToString();
+        JsonData rankIndexNode = MsgField(reply, "rankIndex");
+        if (data != null && rankIndexNode != null)
         {
-            AppData.Instance.rankIndex = b.ToString();
+            AppData.Instance.rankIndex = rankIndexNode.ToString();
         }
         AppData.Instance.SaveData();
         // The ranking load only runs after the score upload replies, so the list reflects the new
@@ -213,21 +212,20 @@ public class Net : MonoBehaviour
         return msg.IsObject && msg.ContainsKey(key) ? msg[key] : null;
     }
 
-    public delegate void WebRequestBack(string ssid);
+    public delegate void WebRequestBack(string response);
     /// <summary>
     /// 发送请求
     /// </summary>
-    /// <param name="dic"></param>
+    /// <param name="body"></param>
     /// <param name="reciver"></param>
     /// <returns></returns>
-    public IEnumerator Send(string dic, WebRequestBack reciver)
+    public IEnumerator Send(string body, WebRequestBack reciver)
     {
-        Debug.Log("发送的数据.." + dic);
+        Debug.Log("发送的数据.." + body);
         UnityWebRequest request = new UnityWebRequest(url, "POST");
         // The JSON body is sent as UTF-8 on every platform, so non-ASCII names arrive intact.
-        byte[] postBytes = Encoding.UTF8.GetBytes(dic);
-        UploadHandlerRaw uploader = new UploadHandlerRaw(postBytes);
-        request.uploadHandler = uploader;
+        byte[] postBytes = Encoding.UTF8.GetBytes(body);
+        request.uploadHandler = new UploadHandlerRaw(postBytes);
         request.downloadHandler = new DownloadHandlerBuffer();
         request.SetRequestHeader("Content-Type", "application/json");
         request.SetRequestHeader("CLEARANCE", "YOUR_CLEARANCE_TOKEN");
@@ -251,27 +249,27 @@ public class Net : MonoBehaviour
     /// </summary>
     public void LoadRanking()
     {
-        WorldRankings loginJson = new WorldRankings
+        WorldRankings rankingsJson = new WorldRankings
         {
-            rpc = 301,
+            rpc = (int)RPC.WorldRankings,
             openId = deviceID,
             rankStart = rankingDataList.Count,
         };
-        loginJson.count = count;
-        loginJson.isSelf = isSelf;
+        rankingsJson.count = count;
+        rankingsJson.isSelf = isSelf;
         Dictionary<string, WorldRankings> data = new Dictionary<string, WorldRankings>()
         {
-            { "data" , loginJson }
+            { "data" , rankingsJson }
         };
 
-        var pp = JsonMapper.ToJson(data);
-        StartCoroutine(Send(pp, LoadRankingReciver));
+        var body = JsonMapper.ToJson(data);
+        StartCoroutine(Send(body, LoadRankingReciver));
     }
     public void LoadRankingReciver(string str)
     {
         Debug.Log("排行榜返回来的数据.." + str);
-        JsonData dd = JsonMapper.ToObject(str);
-        JsonData data = dd["msg"]["randsData"];
+        JsonData reply = JsonMapper.ToObject(str);
+        JsonData data = reply["msg"]["randsData"];
         for (int i = 0; i < data.Count; i++)
         {
             JsonData openId = data[i]["openId"];
