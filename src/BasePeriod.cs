@@ -13,11 +13,11 @@ public class BasePeriod : MonoBehaviour
     [HideInInspector] public BoxCollider boxCollider;
     public Constants.PeriodType period;
 
-    protected bool isFarm; //是否移动
+    protected bool isMoving; //是否移动
 
     protected Coroutine petCoroutine;
 
-    protected int ran;
+    protected int aniIndex;
 
     /// <summary>
     /// The order matters: PetAnim treats index 2 ("Walk") as the one that moves the pet.
@@ -37,7 +37,7 @@ public class BasePeriod : MonoBehaviour
 
     private void Update()
     {
-        if (isFarm)
+        if (isMoving)
         {
             // Moves the parent rather than this object, so a farm pet needs a parent transform.
             transform.parent.Translate(Vector3.forward*Time.deltaTime,Space.Self);
@@ -80,18 +80,18 @@ public class BasePeriod : MonoBehaviour
         yield return null;
         while (true)
         {
-            // Each choice lasts ran+2 seconds, so 2 to 5 seconds, and only Walk moves the pet.
-            ran = Random.Range(0, 4);
-            anim.Play(_AniName[ran]);
-            if (ran == 2)
+            // Each choice lasts aniIndex+2 seconds, so 2 to 5 seconds, and only Walk moves the pet.
+            aniIndex = Random.Range(0, 4);
+            anim.Play(_AniName[aniIndex]);
+            if (aniIndex == 2)
             {
-                isFarm = true;
+                isMoving = true;
             }
             else
             {
-                isFarm = false;
+                isMoving = false;
             }
-            yield return new WaitForSeconds(ran+2);
+            yield return new WaitForSeconds(aniIndex+2);
         }
     }
 

@@ -14,7 +14,7 @@ public class ChildPeriod : BasePeriod
     private void Update()
     {
         // Moves the parent pet, not this child, so the whole pet walks.
-        if (isFarm)
+        if (isMoving)
         {
             transform.parent.Translate(Vector3.forward * Time.deltaTime, Space.Self);
         }
@@ -38,21 +38,21 @@ public class ChildPeriod : BasePeriod
         while (true)
         {
             // Index into aniName; 2 is Walk, the only one that moves the pet.
-            ran = UnityEngine.Random.Range(0, 5);
-            anim.Play(aniName[ran]);
-            if (ran == 2)
+            aniIndex = UnityEngine.Random.Range(0, 5);
+            anim.Play(aniName[aniIndex]);
+            if (aniIndex == 2)
             {
-                isFarm = true;
+                isMoving = true;
             }
             else
             {
-                isFarm = false;
+                isMoving = false;
             }
             // Happy, Foraging and Rotate last 1.3 s; Idle waits 2 s and Walk 4 s.
-            if (ran == 3 || ran == 4 || ran == 1)
+            if (aniIndex == 3 || aniIndex == 4 || aniIndex == 1)
                 yield return new WaitForSeconds(1.3f);
             else
-                yield return new WaitForSeconds((float)(ran + 2));
+                yield return new WaitForSeconds(aniIndex + 2);
         }
     }
 }

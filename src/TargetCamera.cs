@@ -24,7 +24,7 @@ public class TargetCamera : MonoSingleton<TargetCamera>
     bool isShow = false;
     bool isMoving = false;
     protected string[] _AniName = { "UIIdle", "UI_Show" };
-    int ran;
+    int aniIndex;
     Coroutine uiHeroCoroutine;
     /// <summary>
     /// Returns false without moving when the same object is already shown or a boat move is still
@@ -107,16 +107,16 @@ public class TargetCamera : MonoSingleton<TargetCamera>
     IEnumerator PetAnim(GameObject obj)
     {
         yield return new WaitForSeconds(0.5f);
-        ran = 0;
+        aniIndex = 0;
         while (true)
         {
-            if (ran > 1)
+            if (aniIndex > 1)
             {
-                ran = 0;
+                aniIndex = 0;
             }
-            obj.GetComponent<Animation>().CrossFade(_AniName[ran]);
+            obj.GetComponent<Animation>().CrossFade(_AniName[aniIndex]);
             yield return new WaitForSeconds(3f);
-            ran += 1;
+            aniIndex += 1;
         }
     }
 
