@@ -14,8 +14,8 @@ public class App : MonoSingleton<App>
     void Start()
     {
         //开始刷新任务
-        int count = (int)(Utils.dtVal2Bcd(AppData.Instance.outTime) -
-                          Utils.dtVal2Bcd(AppData.Instance.curTime)).TotalSeconds / 21600;
+        int count = (int)(Utils.SecondsToDateTime(AppData.Instance.outTime) -
+                          Utils.SecondsToDateTime(AppData.Instance.curTime)).TotalSeconds / 21600;
 
         StartCoroutine(Utils.Init());
 
@@ -25,7 +25,7 @@ public class App : MonoSingleton<App>
         {
             AppData.Instance.taskInfos.Add(ConfigManager.Instance.taskConfig.GetRandomTask());
             count--;
-            AppData.Instance.curTime = Utils.GetDateTime(System.DateTime.Now);
+            AppData.Instance.curTime = Utils.DateTimeToSeconds(System.DateTime.Now);
         }
     }
 
@@ -42,7 +42,7 @@ public class App : MonoSingleton<App>
     {
         AppData.Instance.taskTime -= Time.deltaTime;
         // These are rewritten every frame, so a save on focus loss stores the last moment played.
-        AppData.Instance.lastOutTime = Utils.GetDateTime(System.DateTime.Now);
-        AppData.Instance.outTime = Utils.GetDateTime(System.DateTime.Now);
+        AppData.Instance.lastOutTime = Utils.DateTimeToSeconds(System.DateTime.Now);
+        AppData.Instance.outTime = Utils.DateTimeToSeconds(System.DateTime.Now);
     }
 }

@@ -143,7 +143,7 @@ public class AppData
         // Overwrites the empty list made above; needs at least 3 task rows.
         taskInfos = MonoSingleton<ConfigManager>.Instance.taskConfig.GetTasks(0, 3);
 
-        curTime = Utils.GetDateTime(DateTime.Now);
+        curTime = Utils.DateTimeToSeconds(DateTime.Now);
     }
 
     public void SaveData()
@@ -156,7 +156,7 @@ public class AppData
     /// <summary>
     /// Null for an unknown id; the callers below dereference it without a check.
     /// </summary>
-    public Constants.FarmData GetFarmInfo(int farmId)
+    public Constants.FarmData GetFarmData(int farmId)
     {
         return farmDatas.Find(
             item=>
@@ -171,7 +171,7 @@ public class AppData
     /// </summary>
     public bool FarmUpgrade(int farmId)
     {
-        Constants.FarmData farmData = GetFarmInfo(farmId);
+        Constants.FarmData farmData = GetFarmData(farmId);
         Debug.Log(farmId + "...FarmUpgrade");
         if (farmData.lv >= Macros.FarmMaxLevel)
         {
@@ -195,7 +195,7 @@ public class AppData
 
     public void BuildFarm(int farmId)
     {
-        Constants.FarmData farmData = GetFarmInfo(farmId);
+        Constants.FarmData farmData = GetFarmData(farmId);
         farmData.lv = 1;
     }
 
@@ -204,16 +204,16 @@ public class AppData
     /// </summary>
     public bool IsBuild(int id)
     {
-        Constants.FarmData farmData = GetFarmInfo(id);
+        Constants.FarmData farmData = GetFarmData(id);
         return farmData.lv != 0;
     }
 
-    public Constants.PetData GetPetData(int petIndex)
+    public Constants.PetData GetPetData(int petId)
     {
         return petDatas.Find(
             item =>
             {
-                return item.id == petIndex;
+                return item.id == petId;
             }
         );
 

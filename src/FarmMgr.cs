@@ -40,7 +40,7 @@ public class FarmMgr : MonoSingleton<FarmMgr>
         {
             // Farm info ids start at 1, so farms[i] gets id i+1; the list order must follow the
             // ids.
-            farms[i].InitData(AppData.Instance.GetFarmInfo(i+1));
+            farms[i].InitData(AppData.Instance.GetFarmData(i+1));
         }
     }
     //获取具体的pet

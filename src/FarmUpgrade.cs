@@ -44,7 +44,7 @@ public class FarmUpgrade : BaseUpgrade
         // Each refresh closes the level-perk list, so the panel reopens on the upgrade view.
         lvTipPoint.SetActive(false);
         base.OnRefresh();
-        Constants.FarmData farmData = AppData.Instance.GetFarmInfo(farmId);
+        Constants.FarmData farmData = AppData.Instance.GetFarmData(farmId);
         // At or above FarmMaxLevel the upgrade button is disabled, but the cost text is still
         // filled in from the current level's info.
         if (farmData.lv >= Macros.FarmMaxLevel)

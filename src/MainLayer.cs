@@ -422,8 +422,8 @@ public class MainLayer : BaseLayer
     {
         base.OnRefresh();
         heartCount.text = AppData.Instance.heartCount.ToString();
-        AppData.Instance.tempSpan = (Utils.dtVal2Bcd(AppData.Instance.lastOutTime) -
-                                     Utils.dtVal2Bcd(AppData.Instance.totalTime));
+        AppData.Instance.tempSpan = (Utils.SecondsToDateTime(AppData.Instance.lastOutTime) -
+                                     Utils.SecondsToDateTime(AppData.Instance.totalTime));
         totalTime = (int) (AppData.Instance.tempTime - AppData.Instance.tempSpan.TotalSeconds);
         if (totalTime > 0)
         {
@@ -447,8 +447,8 @@ public class MainLayer : BaseLayer
     /// </summary>
     void Update()
     {
-        AppData.Instance.tempSpan = (Utils.dtVal2Bcd(AppData.Instance.lastOutTime) -
-                                     Utils.dtVal2Bcd(AppData.Instance.totalTime));
+        AppData.Instance.tempSpan = (Utils.SecondsToDateTime(AppData.Instance.lastOutTime) -
+                                     Utils.SecondsToDateTime(AppData.Instance.totalTime));
         totalTime = (int) (AppData.Instance.tempTime - AppData.Instance.tempSpan.TotalSeconds);
         visitBackTime.text = string.Format("下一批游客到来还有:{0}分钟{1}秒", (int) totalTime / 60,
             (int) totalTime % 60);

@@ -51,7 +51,7 @@ public class OpenDoorDlg : BaseDlg
                 GetComponent<Animator>().Play("Hide");
                 MonoSingleton<CruiseMgr>.Instance.ShowCruise();
                 // Records when the doors opened and saves it right away.
-                AppData.Instance.totalTime = Utils.GetDateTime(System.DateTime.Now);
+                AppData.Instance.totalTime = Utils.DateTimeToSeconds(System.DateTime.Now);
                 AppData.Instance.SaveData();
                 StartCoroutine(HeartAnimPlay());
                 ShowHeart();

@@ -135,7 +135,7 @@ public class SettlementDlg : BaseDlg
         base.OnShow(param);
         // The time between lastOutTime and totalTime is subtracted from tempTime; a negative
         // result means the wait is over.
-        AppData.Instance.tempSpan = Utils.dtVal2Bcd(AppData.Instance.lastOutTime) - Utils.dtVal2Bcd(AppData.Instance.totalTime);
+        AppData.Instance.tempSpan = Utils.SecondsToDateTime(AppData.Instance.lastOutTime) - Utils.SecondsToDateTime(AppData.Instance.totalTime);
         openDoorTime = (int)(AppData.Instance.tempTime - AppData.Instance.tempSpan.TotalSeconds);
         // The door button appears only once the timer has run out and the OpenDoor guide has been
         // completed.

@@ -18,7 +18,7 @@ public class TaskDlg : BaseDlg
     {      
         // The refresh window is 21600 s, which is 6 hours; taskTime is what remains after the time
         // between outTime and curTime.
-        AppData.Instance.taskTime = 21600 - (int)(Utils.dtVal2Bcd(AppData.Instance.outTime) - Utils.dtVal2Bcd(AppData.Instance.curTime)).TotalSeconds;
+        AppData.Instance.taskTime = 21600 - (int)(Utils.SecondsToDateTime(AppData.Instance.outTime) - Utils.SecondsToDateTime(AppData.Instance.curTime)).TotalSeconds;
         string str = string.Format("{0}小时{1}分后刷新",
                Mathf.FloorToInt(AppData.Instance.taskTime / 3600f),
                Mathf.FloorToInt((AppData.Instance.taskTime - Mathf.FloorToInt(AppData.Instance.taskTime / 3600f) * 3600) / 60f));
@@ -33,7 +33,7 @@ public class TaskDlg : BaseDlg
         if(AppData.Instance.taskTime < 0 && AppData.Instance.taskInfos.Count < 3)
         {
             AppData.Instance.taskInfos.Add(ConfigManager.Instance.taskConfig.GetRandomTask());
-            AppData.Instance.curTime = Utils.GetDateTime(System.DateTime.Now);
+            AppData.Instance.curTime = Utils.DateTimeToSeconds(System.DateTime.Now);
         }
     }
 

@@ -29,7 +29,7 @@ public class TaskTipDlg : BaseDlg
         Debug.Log(objs);
         // Each full 21600 seconds (6 hours) between curTime and outTime earns one new task. For
         // example, a 13-hour gap gives num = 2.
-        int num = (int)((Utils.dtVal2Bcd(AppData.Instance.outTime) - Utils.dtVal2Bcd(AppData.Instance.curTime)).TotalSeconds / 21600);
+        int num = (int)((Utils.SecondsToDateTime(AppData.Instance.outTime) - Utils.SecondsToDateTime(AppData.Instance.curTime)).TotalSeconds / 21600);
         Debug.Log("OnShow:" + num);
         // New tasks are added only while fewer than 3 are held, so the list never grows past 3
         // here. Unused counts are dropped.
@@ -39,7 +39,7 @@ public class TaskTipDlg : BaseDlg
             AppData.Instance.taskInfos.Add(MonoSingleton<ConfigManager>.Instance.taskConfig.GetRandomTask());
             num--;
             // curTime is reset to now on each grant, so the next gap is measured from this visit.
-            AppData.Instance.curTime = Utils.GetDateTime(System.DateTime.Now);
+            AppData.Instance.curTime = Utils.DateTimeToSeconds(System.DateTime.Now);
 
 
         }

@@ -62,15 +62,14 @@ public class Utils
     /// </summary>
     /// <param name="timeTemp"></param>
     /// <returns></returns>
-    public static ulong GetDateTime(DateTime timeTemp)
+    public static ulong DateTimeToSeconds(DateTime timeTemp)
     {
         // Returns 0 if the conversion throws.
         ulong dtVal = 0;
         try
         {
-            DateTime now = timeTemp;
             DateTime date_1970 = new DateTime(1970, 1, 1);
-            TimeSpan span = new TimeSpan(now.Ticks - date_1970.Ticks);
+            TimeSpan span = new TimeSpan(timeTemp.Ticks - date_1970.Ticks);
             // Seconds since 1970 taken from ticks with no time zone change; a time before 1970
             // gives a negative span that does not fit a ulong.
             dtVal = (ulong)span.TotalSeconds;
@@ -82,10 +81,10 @@ public class Utils
         return dtVal;
     }
 
-    public static DateTime dtVal2Bcd(ulong dtVal)
+    public static DateTime SecondsToDateTime(ulong dtVal)
     {
         DateTime date_1970 = new DateTime(1970, 1, 1);
-        // Inverse of GetDateTime; the result has an unspecified DateTimeKind.
+        // Inverse of DateTimeToSeconds; the result has an unspecified DateTimeKind.
         date_1970 = date_1970.AddSeconds(dtVal);
         return date_1970;
     }

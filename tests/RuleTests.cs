@@ -115,7 +115,7 @@ public class RuleTests
     public void FarmAndPetLevelsStopAtTheirCapsAndTheAuxCounterStopsAtZero()
     {
         AppData app = Game();
-        FarmData farm = app.GetFarmInfo(2);
+        FarmData farm = app.GetFarmData(2);
         farm.lv = Macros.FarmMaxLevel - 1;
         Assert.True(app.FarmUpgrade(2));
         Assert.False(app.FarmUpgrade(2));
@@ -167,10 +167,10 @@ public class RuleTests
     public void TimesRoundTripThroughSecondsAndDatesCompareByCalendarDay()
     {
         var time = new DateTime(2024, 2, 29, 23, 59, 58);
-        ulong seconds = Utils.GetDateTime(time);
+        ulong seconds = Utils.DateTimeToSeconds(time);
         Assert.Equal(1709251198UL, seconds);
-        Assert.Equal(time, Utils.dtVal2Bcd(seconds));
-        Assert.Equal(new DateTime(2024, 3, 1), Utils.dtVal2Bcd(seconds + 2));
+        Assert.Equal(time, Utils.SecondsToDateTime(seconds));
+        Assert.Equal(new DateTime(2024, 3, 1), Utils.SecondsToDateTime(seconds + 2));
 
         Assert.True(Utils.DateEqual(time, new DateTime(2024, 2, 29, 0, 0, 1)));
         Assert.False(Utils.DateEqual(time, time.AddSeconds(2)));
