@@ -38,14 +38,14 @@ public class FarmItem : MonoBehaviour
 			{
 				//根据env设置
 				//set mat
-				foreach (var item2 in item.objs)
+				foreach (var obj in item.objs)
 				{
-					item2.SetActive(true);
+					obj.SetActive(true);
 				}
-				foreach (var item2 in item.matInfos)
+				foreach (var matInfo in item.matInfos)
 				{
 					// This writes to the shared material, so every renderer using it changes too.
-					item2.mat.mainTexture = item2.tex;
+					matInfo.mat.mainTexture = matInfo.tex;
 				}
 				//开启显示
 			}
@@ -53,10 +53,10 @@ public class FarmItem : MonoBehaviour
 			{
 				//关闭版块
 				//关闭显示
-				foreach (var item2 in item.objs)
+				foreach (var obj in item.objs)
 				{
-					UnityEngine.Debug.Log("obj:" + gameObject.name + item2);
-					item2.SetActive(false);
+					UnityEngine.Debug.Log("obj:" + gameObject.name + obj);
+					obj.SetActive(false);
 				}
 			}
 

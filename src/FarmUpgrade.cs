@@ -72,10 +72,10 @@ public class FarmUpgrade : BaseUpgrade
             }
             else
             {
-                FarmSkillItem farm = Instantiate(skillItem, skillItem.transform.parent).GetComponent<FarmSkillItem>();
-                farm.OnShow(MonoSingleton<ConfigManager>.Instance.farmConfig.GetFarmInfo(farmData.id, i).nextTip);
-                farmSkillItems.Add(farm);
-                farm.gameObject.SetActive(true);
+                FarmSkillItem farmSkillItem = Instantiate(skillItem, skillItem.transform.parent);
+                farmSkillItem.OnShow(MonoSingleton<ConfigManager>.Instance.farmConfig.GetFarmInfo(farmData.id, i).nextTip);
+                farmSkillItems.Add(farmSkillItem);
+                farmSkillItem.gameObject.SetActive(true);
             }
         }
 

@@ -46,9 +46,9 @@ public class PetUpgrade : BaseUpgrade
     [SerializeField] private GameObject img;
 
     /// <summary>
-    /// Holds a pet id, not a list position. -1 means none chosen yet.
+    /// The shown pet's id; -1 means none chosen yet.
     /// </summary>
-    private int petIndex = -1;
+    private int petId = -1;
 
     private bool isFollow;
 
@@ -84,21 +84,21 @@ public class PetUpgrade : BaseUpgrade
     public override void SetParam(object _param)
     {
         base.SetParam(_param);
-        petIndex = (int) _param;
+        petId = (int) _param;
     }
 
     public override void OnRefresh()
     {
-        Debug.Log("OnRefresh:" + petIndex);
+        Debug.Log("OnRefresh:" + petId);
         base.OnRefresh();
 
         // With no pet chosen, it defaults to the first owned pet.
-        if (petIndex == -1 && AppData.Instance.petDatas.Count > 0)
+        if (petId == -1 && AppData.Instance.petDatas.Count > 0)
         {
-            petIndex = AppData.Instance.petDatas[0].id;
+            petId = AppData.Instance.petDatas[0].id;
         }
 
-        petData = AppData.Instance.GetPetData(petIndex);
+        petData = AppData.Instance.GetPetData(petId);
         // Clears the mask from the previously shown pet before another may take it.
         if (pet != null)
         {
@@ -133,10 +133,10 @@ public class PetUpgrade : BaseUpgrade
             petSaveCount.text = string.Format("{0}/{1}已拯救", AppData.Instance.petDatas.Count,
                 ConfigManager.Instance.petConfig.petCount);
 
-            pet = FarmMgr.Instance.GetPet(petIndex);
+            pet = FarmMgr.Instance.GetPet(petId);
 
             FarmMgr.Instance.selectMask.SetActive(true);
-            Debug.Log("petInde:" + petIndex + ",pet == null:" + (pet == null));
+            Debug.Log("petInde:" + petId + ",pet == null:" + (pet == null));
             if (pet != null)
             {
                 // Frames the shown pet from above and behind and turns it toward the camera.
@@ -215,13 +215,13 @@ public class PetUpgrade : BaseUpgrade
             {
                 // The left arrow steps forward in the owned list and the right arrow steps back.
                 // Both wrap around.
-                petIndex = GetNextPet();
+                petId = GetNextPet();
                 OnRefresh();
             }
                 break;
             case "PetRightImage":
             {
-                petIndex = GetLastPet();
+                petId = GetLastPet();
                 OnRefresh();
             }
                 break;
@@ -234,7 +234,7 @@ public class PetUpgrade : BaseUpgrade
             {
                 if (AppData.Instance.selectPet.Count < 8)
                 {
-                    AppData.Instance.selectPet.Add(petIndex);
+                    AppData.Instance.selectPet.Add(petId);
                 }
 
                 OnRefresh();
@@ -280,7 +280,7 @@ public class PetUpgrade : BaseUpgrade
     }
 
     /// <summary>
-    /// Returns the id after petIndex in owned order, wrapping to the start. If petIndex is not
+    /// Returns the id after petId in owned order, wrapping to the start. If petId is not
     /// owned it returns the first pet's id, and an empty list throws.
     /// </summary>
     public int GetNextPet()
@@ -288,7 +288,7 @@ public class PetUpgrade : BaseUpgrade
         int index = 0;
         for (var i = 0; i < AppData.Instance.petDatas.Count; i++)
         {
-            if (AppData.Instance.petDatas[i].id == petIndex)
+            if (AppData.Instance.petDatas[i].id == petId)
             {
                 i++;
                 if (i == AppData.Instance.petDatas.Count)
@@ -305,7 +305,7 @@ public class PetUpgrade : BaseUpgrade
     }
 
     /// <summary>
-    /// Returns the id before petIndex, wrapping to the end. The not-found and empty cases behave as
+    /// Returns the id before petId, wrapping to the end. The not-found and empty cases behave as
     /// in GetNextPet.
     /// </summary>
     public int GetLastPet()
@@ -313,7 +313,7 @@ public class PetUpgrade : BaseUpgrade
         int index = 0;
         for (var i = 0; i < AppData.Instance.petDatas.Count; i++)
         {
-            if (AppData.Instance.petDatas[i].id == petIndex)
+            if (AppData.Instance.petDatas[i].id == petId)
             {
                 i--;
                 if (i == -1)
@@ -344,7 +344,7 @@ public class PetUpgrade : BaseUpgrade
     /// </summary>
     private void OnDisable()
     {
-        if ((bool) FarmMgr.Instance && (bool) FarmMgr.Instance.selectMask)
+        if (FarmMgr.Instance && FarmMgr.Instance.selectMask)
         {
             FarmMgr.Instance.selectMask.SetActive(false);
         }

@@ -30,7 +30,7 @@ public class Yu : MonoBehaviour
     /// </summary>
     [Header("右边距的坐标")]
     private Vector3 rigth = new Vector3(0, 0, 0);
-    private Vector3 v3 = new Vector3(0, 0, 0);
+    private Vector3 targetPos = new Vector3(0, 0, 0);
     /// <summary>
     /// 是否向右，默认向右
     /// </summary>
@@ -45,11 +45,11 @@ public class Yu : MonoBehaviour
         // With rightBool set, the first target is the left end.
         if (rightBool)
         {
-            v3 = left;
+            targetPos = left;
         }
         else
         {
-            v3 = rigth;
+            targetPos = rigth;
         }
     }
     void Update()
@@ -64,15 +64,15 @@ public class Yu : MonoBehaviour
         dsRigth = (transform.localPosition - rigth).magnitude;
         if (dsLeft <= 0)
         {
-            v3 = rigth;
+            targetPos = rigth;
             // Faces the other way by turning 180 degrees about y while heading right.
             transform.localRotation = Quaternion.Euler(0, 180, 0);
         }
         if (dsRigth <= 0)
         {
-            v3 = left;
+            targetPos = left;
             transform.localRotation = Quaternion.Euler(0, 0, 0);
         }
-        transform.localPosition = Vector3.MoveTowards(transform.localPosition, v3, speed * Time.deltaTime);
+        transform.localPosition = Vector3.MoveTowards(transform.localPosition, targetPos, speed * Time.deltaTime);
     }
 }
