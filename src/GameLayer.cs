@@ -158,7 +158,7 @@ public class GameLayer : BaseLayer
         SoundManager.Instance.Stop(SoundId.SoundBgOpenDoor);
         bgTouch.SetActive(false);
 
-        SDKManager.Instance.ShowAdUnity("Banner", SDKManager.AdID.AdGameBanner);
+        SDKManager.Instance.ShowAdUnity(SDKManager.BANNER, SDKManager.AdID.AdGameBanner);
 
         HideAuxBtn();
         // The current environment value is used directly as the index into targetScoreSps, so the
@@ -305,7 +305,7 @@ public class GameLayer : BaseLayer
                 // The first use, during the guide, skips the ad and grants helpers at once.
                 if (AppData.Instance.completeGuids.Contains(GuideId.Auxiliy))
                 {
-                    SDKManager.Instance.ShowAdUnity("Interstitial", SDKManager.AdID.AdAuxiliary, act);
+                    SDKManager.Instance.ShowAdUnity(SDKManager.INTERSTITIAL, SDKManager.AdID.AdAuxiliary, act);
                 }
                 else
                 {
@@ -331,7 +331,7 @@ public class GameLayer : BaseLayer
     /// </summary>
     public override void OnHide()
     {
-        SDKManager.Instance.CloseAd("Banner");
+        SDKManager.Instance.CloseAd(SDKManager.BANNER);
         foreach(var item in sliderDic)
         {
             Destroy(item.Key.gameObject);
@@ -361,12 +361,12 @@ public class GameLayer : BaseLayer
         if (value == 4)
         {
             Handheld.Vibrate();
-            int tmpValue = 0;
+            int bestBuff = 0;
             foreach(var item in Hero.Instance.pets)
             {
-                tmpValue += item.GetBestBuff();
+                bestBuff += item.GetBestBuff();
             }
-            value += tmpValue;
+            value += bestBuff;
             SoundManager.Instance.Play(SoundId.SoundPlank3);
             scoreAnim.SetTrigger("Best");
             StartCoroutine(AuxShow());
@@ -453,8 +453,7 @@ public class GameLayer : BaseLayer
         {
             // Value per second of frame time: at 60 fps, value 3 adds 0.05 per frame, or 3 over 60
             // frames.
-            float offset = value * Time.deltaTime;
-            tmpScore += offset;
+            tmpScore += value * Time.deltaTime;
             sliderMark.value = tmpScore;
             curMark.text = Mathf.FloorToInt(tmpScore).ToString();
             AppData.Instance.curMark = Mathf.FloorToInt(tmpScore);
@@ -731,8 +730,7 @@ public class GameLayer : BaseLayer
     {
         if (_auxes.Count > 0)
         {
-            var obj = _auxes.Pop();
-            Destroy(obj);
+            Destroy(_auxes.Pop());
         }
         else
         {
@@ -827,11 +825,11 @@ public class GameLayer : BaseLayer
             Debug.Log("rate:" + 0.98f);
             EnvType type = AppData.Instance.env;
             // Moves to the next environment by its enum value.
-            type = (EnvType)(type + 1);
+            type = type + 1;
             // A locked next environment is unlocked and entered with the pass dialog. A next
             // environment that is not unlocked and not locked changes nothing. Past the last
             // environment the run goes back to the snow.
-            if (!AppData.Instance.unlockEnvs.Contains(type) && (int)type <= 2)
+            if (!AppData.Instance.unlockEnvs.Contains(type) && type <= EnvType.EnvOasis)
             {
                 ///如果锁住
                 if (AppData.Instance.lockMaps.Contains(type))
@@ -843,7 +841,7 @@ public class GameLayer : BaseLayer
                     UIMgr.Instance.ShowDlg(Enums.DlgId.DlgPass, type);
                 }
             }
-            else if((int)type > 2)
+            else if(type > EnvType.EnvOasis)
             {
                 AppData.Instance.env = EnvType.EnvSnow;
                 DynamicData.Instance.plateCount = 0;

@@ -79,7 +79,7 @@ public class ReliveDlg : BaseDlg
         switch (obj.name)
         {
             case "VideoReliveBtn":
-                SDKManager.Instance.ShowAdUnity("Video", SDKManager.AdID.AdRelive, (bool result) =>
+                SDKManager.Instance.ShowAdUnity(SDKManager.VIDEO, SDKManager.AdID.AdRelive, (bool result) =>
                 {
                     if (result)
                     {

@@ -52,7 +52,7 @@ public class SettlementDlg : BaseDlg
                 if (AppSetting.Instance.isAd)
                 {
                     SoundManager.Instance.Play(Constants.SoundId.SoundBtn);
-                    SDKManager.Instance.ShowAdUnity("Video", SDKManager.AdID.AdHeroReward, (bool result) =>
+                    SDKManager.Instance.ShowAdUnity(SDKManager.VIDEO, SDKManager.AdID.AdHeroReward, (bool result) =>
                     {
                         if (result)
                         {
@@ -143,7 +143,7 @@ public class SettlementDlg : BaseDlg
             openDoor.SetActive(true);
         else
             openDoor.SetActive(false);
-        SDKManager.Instance.ShowAdUnity("Interstitial",SDKManager.AdID.AdGameResult);
+        SDKManager.Instance.ShowAdUnity(SDKManager.INTERSTITIAL,SDKManager.AdID.AdGameResult);
         (UIMgr.Instance.GetDlg(Enums.DlgId.DlgTaskTip) as TaskTipDlg).OnHide();
         // The listener loops, so every completed chest animation grants the reward, not only the
         // first.
