@@ -108,14 +108,14 @@ public class StageControl : MonoSingleton<StageControl>
             nextStage.gameObject.SetActive(true);
         }
 
-        Vector3 pos1 = nextStage.transform.localPosition;
-        Vector3 pos = nextStage.transform.position;
+        Vector3 nextLocalPos = nextStage.transform.localPosition;
+        Vector3 nextPos = nextStage.transform.position;
 
         if (tmpStage != null)
         {
             nextStage = tmpStage;
-            pos1 = nextStage.transform.localPosition;
-            pos = nextStage.transform.position;
+            nextLocalPos = nextStage.transform.localPosition;
+            nextPos = nextStage.transform.position;
             Vector3 targetPos = nextStage.transform.position;
             // The saved stage starts 4 units to the side and slides into place in 1 second.
             Vector3 movePos = targetPos + (nextStage.isRight ? Vector3.right * 4 : Vector3.left * 4);
@@ -126,7 +126,7 @@ public class StageControl : MonoSingleton<StageControl>
 
         info = ConfigManager.Instance.stageConfig.GetStageInfo(stageCount, AppData.Instance.env);
         type = info.stageTypes[UnityEngine.Random.Range(0, info.stageTypes.Count)];
-        tmpStage = Instantiate(GetStage(type).gameObject.gameObject, transform).GetComponent<Stage>();
+        tmpStage = Instantiate(GetStage(type).gameObject, transform).GetComponent<Stage>();
         stageCount++;
         if (percentIndex < percent.Count)
         {
@@ -144,7 +144,7 @@ public class StageControl : MonoSingleton<StageControl>
         dis = UnityEngine.Random.Range(info.dis[0], info.dis[1]);
         // The new stage turns 90 degrees from the next stage's direction, so the path bends each
         // time.
-        tmpStage.transform.localPosition = pos1 + (isRight ?
+        tmpStage.transform.localPosition = nextLocalPos + (isRight ?
             Vector3.left * dis : Vector3.forward * dis);
         tmpStage.isRight = !isRight;
         tmpStage.transform.localEulerAngles = isRight ? Vector3.down * 90 : Vector3.zero;
@@ -155,11 +155,11 @@ public class StageControl : MonoSingleton<StageControl>
         if (nowStage == null)
         {
             // With no current stage, the midpoint is taken from the world origin.
-            midPos = pos / 2; 
+            midPos = nextPos / 2; 
         }
         else
         {
-            midPos = (nowStage.transform.position + pos) / 2;
+            midPos = (nowStage.transform.position + nextPos) / 2;
         }
 
         return nextStage;

@@ -28,16 +28,16 @@ public class TaskTipDlg : BaseDlg
 
         Debug.Log(objs);
         // Each full 21600 seconds (6 hours) between curTime and outTime earns one new task. For
-        // example, a 13-hour gap gives num = 2.
-        int num = (int)((Utils.SecondsToDateTime(AppData.Instance.outTime) - Utils.SecondsToDateTime(AppData.Instance.curTime)).TotalSeconds / 21600);
-        Debug.Log("OnShow:" + num);
+        // example, a 13-hour gap gives newTaskCount = 2.
+        int newTaskCount = (int)((Utils.SecondsToDateTime(AppData.Instance.outTime) - Utils.SecondsToDateTime(AppData.Instance.curTime)).TotalSeconds / 21600);
+        Debug.Log("OnShow:" + newTaskCount);
         // New tasks are added only while fewer than 3 are held, so the list never grows past 3
         // here. Unused counts are dropped.
-        while (num > 0 && AppData.Instance.taskInfos.Count < 3)
+        while (newTaskCount > 0 && AppData.Instance.taskInfos.Count < 3)
         {
 
             AppData.Instance.taskInfos.Add(MonoSingleton<ConfigManager>.Instance.taskConfig.GetRandomTask());
-            num--;
+            newTaskCount--;
             // curTime is reset to now on each grant, so the next gap is measured from this visit.
             AppData.Instance.curTime = Utils.DateTimeToSeconds(System.DateTime.Now);
 

@@ -13,14 +13,14 @@ public class TicketDlg : BaseDlg
     [SerializeField, Header("爱心加成")]
     private Text heartTicket= null;
     private float timer;
-    private float offset=0;
-    private float temp=0;
+    private float countPerSecond=0;
+    private float shownCount=0;
 
     public override void OnShow(object objs)
     {
         base.OnShow(objs);
-        temp = 0;
-        offset = 0;
+        shownCount = 0;
+        countPerSecond = 0;
         MonoSingleton<CruiseMgr>.Instance.LoadVisiter();
         StartCoroutine(Timer());
         // The bonus is the ark level ticket plus all farm tickets plus all pet tickets.
@@ -44,15 +44,15 @@ public class TicketDlg : BaseDlg
         timer = 4f;
         // The step is visitors / 4 per second, so the count reaches the total when the 4-second
         // timer ends, at any frame rate.
-        offset = MonoSingleton<CruiseMgr>.Instance.nowVisiters.Count / 4f;
+        countPerSecond = MonoSingleton<CruiseMgr>.Instance.nowVisiters.Count / 4f;
         while (timer>0)
         {
-            temp += offset * Time.deltaTime;
-            string tempText = "X" + Mathf.FloorToInt(temp).ToString();
+            shownCount += countPerSecond * Time.deltaTime;
+            string countText = "X" + Mathf.FloorToInt(shownCount).ToString();
             // The sound and the scale animation play only when the shown whole number changes.
-            if (tempText!=heartPeopleCount.text)
+            if (countText!=heartPeopleCount.text)
             {
-                heartPeopleCount.text = tempText;
+                heartPeopleCount.text = countText;
                 MonoSingleton<SoundManager>.Instance.Play(SoundId.SoundTicketUp);
                 heartPeopleCount.gameObject.GetComponent<Animator>().Play("PeopleScale");
             }
