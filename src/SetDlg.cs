@@ -57,7 +57,7 @@ public class SetDlg : BaseDlg {
             case "Slider":
                 // The slider plays no click sound, since this case can fire repeatedly while
                 // dragging.
-                SoundManager.Instance.Power = obj.transform.GetComponent<Slider>().value;
+                SoundManager.Instance.Volume = obj.transform.GetComponent<Slider>().value;
                 break;
             case "MakeBtn":
                 UIMgr.Instance.ShowDlg(Enums.DlgId.DlgMake);
@@ -75,7 +75,7 @@ public class SetDlg : BaseDlg {
         base.OnRefresh();
         musicToggle.isOn = SoundManager.Instance.IsMusicOn;
         powerToggle.isOn = SoundManager.Instance.IsPowerOn;
-        slider.value = SoundManager.Instance.Power;
+        slider.value = SoundManager.Instance.Volume;
     }
 
     public override void OnShow(object objs)

@@ -18,7 +18,7 @@ public class SoundManager : MonoSingleton<SoundManager>
     [SerializeField]
     private List<Constants.SoundInfo> infos;
 
-    public float Power
+    public float Volume
     {
         get
         {
@@ -116,7 +116,7 @@ public class SoundManager : MonoSingleton<SoundManager>
             {
                 effect = effectRoot.AddComponent<AudioSource>();
                 effect.loop = false;
-                effect.volume = Power;
+                effect.volume = Volume;
                 effects.Add(effect);
             }
             effect.clip = info.clip;
