@@ -29,7 +29,7 @@ public class GuideOpenDoor : BaseGuide
     }
     void Start()
     {
-        if (lastId == 0 || AppData.Instance.completeGuids.Contains(lastId))
+        if (lastId == Constants.GuideId.None || AppData.Instance.completeGuids.Contains(lastId))
         {
             if (!AppData.Instance.completeGuids.Contains(id))
             {

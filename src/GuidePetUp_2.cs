@@ -26,8 +26,8 @@ public class GuidePetUp_2 : BaseGuide
         base.OnEnable();
 
         // Shown before the PetPoint listener is added, only when the previous step is done (or
-        // lastId is 0) and its own id is not yet done.
-        if (lastId == 0 || AppData.Instance.completeGuids.Contains(lastId))
+        // lastId is None) and its own id is not yet done.
+        if (lastId == Constants.GuideId.None || AppData.Instance.completeGuids.Contains(lastId))
         {
             if (!AppData.Instance.completeGuids.Contains(id))
             {

@@ -17,9 +17,9 @@ public class GuideSetPlate : BaseGuide
     {
         Debug.Log("last" + AppData.Instance.completeGuids.Contains(lastId));
         Debug.Log("now" + AppData.Instance.completeGuids.Contains(id));
-        // Checked before base.OnEnable, and only when the previous step is done (or lastId is 0)
+        // Checked before base.OnEnable, and only when the previous step is done (or lastId is None)
         // and its own id is not yet done.
-        if (lastId == 0 || AppData.Instance.completeGuids.Contains(lastId))
+        if (lastId == Constants.GuideId.None || AppData.Instance.completeGuids.Contains(lastId))
         {
             if (!AppData.Instance.completeGuids.Contains(id))
             {

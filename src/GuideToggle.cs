@@ -98,7 +98,7 @@ public class GuideToggle : BaseGuide {
     /// <summary>
     /// The bool is ignored, so any value change completes the step.
     /// </summary>
-    public void OnToggleChange(bool isChange)
+    public void OnToggleChange(bool isOn)
     {
         if (!AppData.Instance.completeGuids.Contains(id))
         {
