@@ -98,8 +98,7 @@ public class FarmMgr : MonoSingleton<FarmMgr>
     public void UpgradeFram(int farmId)
     {
         // farmId must exist; on a miss Find returns null and UpLevel throws.
-        var tmpFarm = farms.Find(item=>item.id==farmId);
-        tmpFarm.UpLevel();
+        farms.Find(item=>item.id==farmId).UpLevel();
     }
 
     public BaseFarm GetFarm(int farmId)

@@ -130,12 +130,12 @@ public class Hero : MonoSingleton<Hero>
             {
                 if (pets.Count > 0)
                 {
-                    int radom = Random.Range(0, pets.Count);
-                    pets[radom].SetHappy();
+                    int petIndex = Random.Range(0, pets.Count);
+                    pets[petIndex].SetHappy();
                     // This wait pauses the whole loop, so the hero's timer doesn't advance while a
                     // pet is cheering.
                     yield return new WaitForSeconds(1.5f);
-                    pets[radom].SetIdle();
+                    pets[petIndex].SetIdle();
                 }
                 petHelloTime = 0;
             }
@@ -543,7 +543,7 @@ public class Hero : MonoSingleton<Hero>
         heroAnim.Play("Idle");
         //禁止点击层
         var layerGame = (GameLayer)MonoSingleton<UIMgr>.Instance.GetLayer(Enums.LayerId.LayerGame);
-        layerGame.GetComponent<GameLayer>().bgTouch.SetActive(false);
+        layerGame.bgTouch.SetActive(false);
         if (MonoSingleton<StageControl>.Instance.nowStage != null)
         {
             MonoSingleton<StageControl>.Instance.nowStage.SetInvaild();

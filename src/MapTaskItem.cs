@@ -38,12 +38,12 @@ public class MapTaskItem : MonoBehaviour
                 taskText.text = string.Format(_info.taskText, AppData.Instance.plateCount, AppData.Instance.plateCount, _info.target);
                 if (AppData.Instance.completeTasks.Contains(_info.taskId))
                 {
-                    check.gameObject.SetActive(true);
+                    check.SetActive(true);
                     taskText.text = string.Format(_info.taskText, _info.target, _info.target, _info.target);
                 }
                 else
                 {
-                    check.gameObject.SetActive(false);
+                    check.SetActive(false);
                     // Only the incomplete branch sets the colour, so a reused item keeps its last
                     // colour when it becomes complete.
                     taskText.color = new Color32(97, 116, 149, 255);
@@ -54,12 +54,12 @@ public class MapTaskItem : MonoBehaviour
                 taskText.text = string.Format(_info.taskText, AppData.Instance.petDatas.Count, AppData.Instance.petDatas.Count, _info.target);
                 if (AppData.Instance.completeTasks.Contains(_info.taskId))
                 {
-                    check.gameObject.SetActive(true);
+                    check.SetActive(true);
                     taskText.text = string.Format(_info.taskText, _info.target, _info.target, _info.target);
                 }
                 else
                 {
-                    check.gameObject.SetActive(false);
+                    check.SetActive(false);
                     taskText.color = new Color32(97, 116, 149, 255);
                 }
                 break;
@@ -69,12 +69,12 @@ public class MapTaskItem : MonoBehaviour
                 taskText.text = string.Format(_info.taskText, _info.target);
                 if (AppData.Instance.completeTasks.Contains(_info.taskId))
                 {
-                    check.gameObject.SetActive(true);
+                    check.SetActive(true);
                     taskText.text = string.Format(_info.taskText, _info.target, _info.target, _info.target);
                 }
                 else
                 {
-                    check.gameObject.SetActive(false);
+                    check.SetActive(false);
                     taskText.color = new Color32(97, 116, 149, 255);
                 }
                 break;
@@ -83,13 +83,13 @@ public class MapTaskItem : MonoBehaviour
                 
                 if (AppData.Instance.completeTasks.Contains(_info.taskId))
                 {
-                    check.gameObject.SetActive(true);
+                    check.SetActive(true);
                     taskText.text = string.Format(_info.taskText, _info.target, _info.target, _info.target);
 
                 }
                 else
                 {
-                    check.gameObject.SetActive(false);
+                    check.SetActive(false);
                     taskText.color = new Color32(97, 116, 149, 255);
                 }
                 break;
@@ -97,12 +97,12 @@ public class MapTaskItem : MonoBehaviour
                 taskText.text = string.Format(_info.taskText, AppData.Instance.arkLv, AppData.Instance.arkLv, _info.target);
                 if (AppData.Instance.completeTasks.Contains(_info.taskId))
                 {
-                    check.gameObject.SetActive(true);
+                    check.SetActive(true);
                     taskText.text = string.Format(_info.taskText, _info.target, _info.target, _info.target);
                 }
                 else
                 {
-                    check.gameObject.SetActive(false);
+                    check.SetActive(false);
                     taskText.color = new Color32(97, 116, 149, 255);
                 }
                 break;
