@@ -76,7 +76,7 @@ public class MainLayer : BaseLayer
     /// <summary>
     /// Seconds left until the next visitors, cut to whole seconds in OnRefresh and Update.
     /// </summary>
-    private float totalTime;
+    private float timeLeft;
 
     private GameObject lastSelectObj;
 
@@ -424,12 +424,12 @@ public class MainLayer : BaseLayer
         heartCount.text = AppData.Instance.heartCount.ToString();
         AppData.Instance.tempSpan = (Utils.SecondsToDateTime(AppData.Instance.lastOutTime) -
                                      Utils.SecondsToDateTime(AppData.Instance.totalTime));
-        totalTime = (int) (AppData.Instance.tempTime - AppData.Instance.tempSpan.TotalSeconds);
-        if (totalTime > 0)
+        timeLeft = (int) (AppData.Instance.tempTime - AppData.Instance.tempSpan.TotalSeconds);
+        if (timeLeft > 0)
         {
             // Example: 125 seconds shows 2 minutes 5 seconds.
-            visitBackTime.text = string.Format("下一批游客到来还有:{0}分钟{1}秒", (int) totalTime / 60,
-                (int) totalTime % 60);
+            visitBackTime.text = string.Format("下一批游客到来还有:{0}分钟{1}秒", (int) timeLeft / 60,
+                (int) timeLeft % 60);
             visitBackTime.transform.gameObject.SetActive(true);
             openBtn.gameObject.SetActive(false);
         }
@@ -449,10 +449,10 @@ public class MainLayer : BaseLayer
     {
         AppData.Instance.tempSpan = (Utils.SecondsToDateTime(AppData.Instance.lastOutTime) -
                                      Utils.SecondsToDateTime(AppData.Instance.totalTime));
-        totalTime = (int) (AppData.Instance.tempTime - AppData.Instance.tempSpan.TotalSeconds);
-        visitBackTime.text = string.Format("下一批游客到来还有:{0}分钟{1}秒", (int) totalTime / 60,
-            (int) totalTime % 60);
-        if (totalTime < 0.5f && visitBackTime.transform.gameObject.activeSelf)
+        timeLeft = (int) (AppData.Instance.tempTime - AppData.Instance.tempSpan.TotalSeconds);
+        visitBackTime.text = string.Format("下一批游客到来还有:{0}分钟{1}秒", (int) timeLeft / 60,
+            (int) timeLeft % 60);
+        if (timeLeft < 0.5f && visitBackTime.transform.gameObject.activeSelf)
         {
             visitBackTime.transform.gameObject.SetActive(false);
             openBtn.transform.gameObject.SetActive(true);

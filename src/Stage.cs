@@ -144,7 +144,7 @@ public class Stage : MonoBehaviour
         pet = null;
         List<Constants.PetInfo> infos = ConfigManager.Instance.petConfig.infos;
         Constants.PetData data = null;
-        Constants.PetInfo tmpInfo = null;
+        Constants.PetInfo spawnInfo = null;
         foreach (Constants.PetInfo info in infos)
         {
             if (info.conditionType == -1 || AppData.Instance.IsOwnPet(info.id) || DynamicData.Instance.createPet.Contains(info.id))
@@ -161,7 +161,7 @@ public class Stage : MonoBehaviour
                         // Marked as spawned so no later stage spawns the same pet in this run.
                         DynamicData.Instance.createPet.Add(info.id);
 
-                        tmpInfo = info;
+                        spawnInfo = info;
                     }
                     break;
                 case 1:
@@ -171,7 +171,7 @@ public class Stage : MonoBehaviour
                         data = new Constants.PetData(info.id, info.lv);
                         DynamicData.Instance.createPet.Add(info.id);
 
-                        tmpInfo = info;
+                        spawnInfo = info;
                     }
                     break;
                 case 2:
@@ -180,7 +180,7 @@ public class Stage : MonoBehaviour
                         data = new Constants.PetData(info.id, info.lv);
                         DynamicData.Instance.createPet.Add(info.id);
 
-                        tmpInfo = info;
+                        spawnInfo = info;
                     }
                     break;
             }
@@ -192,7 +192,7 @@ public class Stage : MonoBehaviour
 
         if (data != null)
         {
-            pet = Instantiate(PrefabMgr.Instance.GetPrefab(tmpInfo.prefab), transform).GetComponent<BasePet>();
+            pet = Instantiate(PrefabMgr.Instance.GetPrefab(spawnInfo.prefab), transform).GetComponent<BasePet>();
             pet.transform.localPosition = Vector3.zero;
             pet.transform.localScale = Vector3.one;
             pet.transform.localEulerAngles = Vector3.down * 180;
